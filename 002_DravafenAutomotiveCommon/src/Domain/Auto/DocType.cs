@@ -1,0 +1,12 @@
+namespace Dravafen.Automotive.Common.Domain.Auto
+{
+    public enum DocType
+    {
+        Unknowm = 0,
+        Published = 1,
+        Sold = 2,
+
+        PartsOnly = 3,
+        Archive = 10
+    }
+}

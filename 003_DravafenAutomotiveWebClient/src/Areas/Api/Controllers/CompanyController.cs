@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Http;
+using Dravafen.Automotive.Common.Services.Common;
+using Dravafen.Automotive.Common.ViewModels;
+using Dravafen.Automotive.Common.ViewModels.Common;
+using Dravafen.Common.Collections;
+using Dravafen.Common.Domain;
+using Dravafen.Web.Frame.Http;
+
+namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
+{
+    public class CompanyController : AdvancedApiController
+    {
+        private readonly ICompanyService _companyService;
+
+        public CompanyController(ICompanyService companyService)
+        {
+            _companyService = companyService;
+        }
+
+        [HttpGet]
+        public IHttpActionResult GetList([FromUri] Dravafen.Automotive.Common.ViewModels.Common.HttpRequestModel request)
+        {
+            try
+            {
+                var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
+                // Skip is passed as the page argument and Take as the page size.
+                var results = _companyService.FindCompanies(search: request.Search, 
+                                                                       page: request.Skip,
+                                                                       pageSize: request.Take, 
+                                                                       applyOrderingFunction: applyOrdering)
+                                                        .Paged.Convert(x => x.ToModel());
+                return Content(results);
+            }
+            catch (Exception ex)
+            {
+                return InternalServerError(ex);
+            }
+        }
+
+        [HttpGet]
+        public IHttpActionResult GetCustomers([FromUri] HttpRequestModel request)
+        {
+            try
+            {
+                var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
+                // The customer filter runs after paging, so a page can hold fewer than Take rows,
+                // and it may even be empty while later pages still have customers.
+                var results = _companyService.FindCompanies(search: request.Search, page: request.Skip,
+                                                                        pageSize: request.Take, applyOrderingFunction: applyOrdering).Paged
+                                                                                        .Where(x => x.IsCustomer).Convert(x => x.ToModel());
+                return Content(results);
+            }
+            catch (Exception ex)
+            {
+                return InternalServerError(ex);
+            }
+        }
+
+        [HttpGet]
+        public IHttpActionResult GetSuppliers([FromUri] HttpRequestModel request)
+        {
+            try
+            {
+                var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
+                // As with customers, the supplier filter runs on the already paged rows, so page
+                // sizes vary and totals from the service may count non-suppliers.
+                var results = _companyService.FindCompanies(search: request.Search, page: request.Skip,
+                                                                        pageSize: request.Take, applyOrderingFunction: applyOrdering).Paged
+                                                                                        .Where(x => x.IsSupplier).Convert(x => x.ToModel());
+                return Content(results);
+            }
+            catch (Exception ex)
+            {
+                return InternalServerError(ex);
+            }
+        }
+
+        [HttpPost]
+        public IHttpActionResult SaveList([FromBody] IEnumerable<CompanyModel> models)
+        {
+            try
+            {
+                // A null body is answered with BadRequest, even when ModelState itself is valid.
+                if (ModelState.IsValid && models != null)
+                {
+                    foreach (var model in models)
+                    {
+                        // The flags are checked in this order, so a model marked both new and
+                        // deleted is added, and a deleted model is never updated.
+                        if (model.IsNew)
+                        {
+                            _companyService.AddCompany(model.ToEntity());
+                        }
+                        else if (model.IsDeleted)
+                        {
+                            _companyService.DeleteCompany(model.Id);
+                        }
+                        else if (model.IsDirty)
+                        {
+                            // The entity is loaded writable and only these six fields are copied
+                            // from the model; any other field sent by the client is ignored.
+                            var company = _companyService.GetCompany(model.Id, readOnly: false);
+                            // An id that no longer exists is skipped silently and still reported
+                            // as saved below.
+                            if (company != null)
+                            {
+                                company.Name = model.Name;
+                                company.Description = model.Description;
+                                company.OperationAuthority = model.OperationAuthority;
+                                company.IsSupplier = model.IsSupplier;
+                                company.IsCustomer = model.IsCustomer;
+                                company.IsOurCompany = model.IsOurCompany;
+                                _companyService.UpdateCompany(company);
+                            }
+                        }
+                    }
+
+                    // The echoed models are the ones the client sent, so ids or values assigned
+                    // during AddCompany are not reflected here.
+                    var results = EntitySetResult<CompanyModel>.Succeeded(models);
+                    return Content(results);
+                }
+                return BadRequest(ModelState);
+            }
+            catch (Exception ex)
+            {
+                // A failure partway through the loop returns an error, but the items before it
+                // have already been saved.
+                return InternalServerError(ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Dravafen.Data.Management
+{
+    public class SqlServerConnectionDialog
+    {
+        private static Microsoft.Data.ConnectionUI.DataConnectionDialog _connectionDialog;
+
+        public SqlServerConnectionDialog()
+        {
+            _connectionDialog = new Microsoft.Data.ConnectionUI.DataConnectionDialog();
+
+            Microsoft.Data.ConnectionUI.DataSource.AddStandardDataSources(_connectionDialog);
+        }
+
+        public static System.Windows.Forms.DialogResult Show()
+        {
+            return Microsoft.Data.ConnectionUI.DataConnectionDialog.Show(_connectionDialog);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Dravafen.Web.Mvc.ActionResults;
+
+namespace Dravafen.Web.Mvc.Controllers
+{
+    public class NotFoundController : IController
+    {
+        public void Execute(RequestContext requestContext)
+        {
+            ExecuteNotFound(requestContext);
+        }
+
+        public void ExecuteNotFound(RequestContext requestContext)
+        {
+            var ctrl = new FakeController();
+            var c = new ControllerContext(requestContext, ctrl);
+            new NotFoundViewResult().ExecuteResult(c);
+        }
+
+        private class FakeController : Controller
+        {
+        }
+    }
+}
