@@ -7,7 +7,6 @@ using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Web.Routing;
 using Dravafen.Common.Collections;
-using Dravafen.Common.Strings;
 using Dravafen.Web.Mvc.Utility;
 
 namespace Dravafen.Web.Mvc.Extensions

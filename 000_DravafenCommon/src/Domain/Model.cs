@@ -1,0 +1,9 @@
+namespace Dravafen.Common.Domain
+{
+    /// <summary>
+    /// Base class of the persisted entities.
+    /// </summary>
+    public abstract class Model
+    {
+    }
+}

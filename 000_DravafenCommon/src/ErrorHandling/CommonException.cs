@@ -1,0 +1,11 @@
+using System;
+
+namespace Dravafen.Common.ErrorHandling
+{
+    public class CommonException : Exception
+    {
+        public CommonException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Linq.Expressions;
+
+namespace Dravafen.Common.Utility
+{
+    public static class Guard
+    {
+        /// <summary>
+        /// Throws <see cref="ArgumentNullException"/> named after the argument when it is null.
+        /// </summary>
+        public static void NotNull<T>(Expression<Func<T>> argument) where T : class
+        {
+            if (argument.Compile()() == null)
+            {
+                var member = argument.Body as MemberExpression;
+                throw new ArgumentNullException(member != null ? member.Member.Name : null);
+            }
+        }
+    }
+}

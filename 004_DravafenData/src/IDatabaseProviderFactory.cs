@@ -1,0 +1,10 @@
+namespace Dravafen.Data
+{
+    using System.Collections.Generic;
+
+    public interface IDatabaseProviderFactory
+    {
+        IDatabaseProvider GetProvider(string providerName);
+        IEnumerable<IDatabaseProvider> GetProviders();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dravafen.Web.Mvc.Controllers
+{
+    public enum FormValueRequirement
+    {
+        Equal,
+        StartsWith
+    }
+}

@@ -1,0 +1,11 @@
+#!/bin/bash
+# Builds every part and runs all tests. Starts MariaDB and creates the test database
+# (dravafen_test, user dravafen/dravafen) when they are not there; X tests run under xvfb-run.
+set -e
+cd "$(dirname "$0")"
+if ! mysqladmin ping >/dev/null 2>&1; then
+    service mariadb start >/dev/null 2>&1 || (mysqld_safe >/dev/null 2>&1 &)
+    for i in $(seq 30); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
+fi
+mysql -e "CREATE DATABASE IF NOT EXISTS dravafen_test; CREATE USER IF NOT EXISTS 'dravafen'@'localhost' IDENTIFIED BY 'dravafen'; GRANT ALL ON *.* TO 'dravafen'@'localhost';"
+xvfb-run -a dotnet test Dravafen.slnx "$@"
