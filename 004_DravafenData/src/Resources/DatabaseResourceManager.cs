@@ -24,6 +24,7 @@ namespace Dravafen.Data.Resources
         /// Initializes a new instance of the <see cref="DatabaseResourceManager"/> class.
         /// </summary>
         public DatabaseResourceManager(DatabaseResourceReader reader)
+            : base(typeof(DatabaseResourceReader))
         {
             if (reader != null)
             {
@@ -40,7 +41,7 @@ namespace Dravafen.Data.Resources
         /// </summary>
         protected override ResourceSet InternalGetResourceSet(CultureInfo culture, bool createIfNotExists, bool tryParents)
         {
-            var rs = (DatabaseResourceSet)base.InternalGetResourceSet(culture, createIfNotExists, tryParents);
+            var rs = (DatabaseResourceSet)ResourceSets[culture.Name];
             if (rs == null)
             {
                 rs = new DatabaseResourceSet(_reader);
