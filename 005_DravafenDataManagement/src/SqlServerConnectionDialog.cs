@@ -15,5 +15,10 @@ namespace Dravafen.Data.Management
         {
             return Microsoft.Data.ConnectionUI.DataConnectionDialog.Show(_connectionDialog);
         }
+
+        public static string ConnectionString
+        {
+            get { return _connectionDialog.ConnectionString; }
+        }
     }
 }
