@@ -3,7 +3,7 @@ namespace Dravafen.Common.Domain
     /// <summary>
     /// Base class of the persisted entities.
     /// </summary>
-    public abstract class Model
+    public abstract class Model : IModel
     {
     }
 }

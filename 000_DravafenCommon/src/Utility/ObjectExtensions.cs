@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Dravafen.Common.Utility
@@ -18,6 +20,42 @@ namespace Dravafen.Common.Utility
             {
                 property.SetValue(target, property.GetValue(source));
             }
+        }
+
+        /// <summary>
+        /// Converts the value to the given type, rounding numbers as Convert does.
+        /// </summary>
+        public static T As<T>(this object value)
+        {
+            return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Whether every bit of the flag is set in the value.
+        /// </summary>
+        public static bool Has<T>(this T value, T flag) where T : struct
+        {
+            var bits = Convert.ToInt64(flag);
+            return (Convert.ToInt64(value) & bits) == bits;
+        }
+
+        /// <summary>
+        /// How long ago the moment was, in words: "just now", "5 minutes ago", "3 days ago".
+        /// </summary>
+        public static string TimeAgo(this DateTime moment)
+        {
+            var span = DateTime.Now - moment;
+            if (span.TotalMinutes < 1) return "just now";
+            if (span.TotalHours < 1) return Ago((int)span.TotalMinutes, "minute");
+            if (span.TotalDays < 1) return Ago((int)span.TotalHours, "hour");
+            if (span.TotalDays < 30) return Ago((int)span.TotalDays, "day");
+            if (span.TotalDays < 365) return Ago((int)(span.TotalDays / 30), "month");
+            return Ago((int)(span.TotalDays / 365), "year");
+        }
+
+        private static string Ago(int count, string unit)
+        {
+            return count + " " + unit + (count == 1 ? "" : "s") + " ago";
         }
     }
 }

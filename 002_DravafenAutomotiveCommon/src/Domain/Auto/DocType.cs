@@ -7,6 +7,11 @@ namespace Dravafen.Automotive.Common.Domain.Auto
         Sold = 2,
 
         PartsOnly = 3,
-        Archive = 10
+        Archive = 10,
+
+        Inventory = Published,
+        WebLot = Published,
+        Purchase = Published,
+        Sale = Sold
     }
 }

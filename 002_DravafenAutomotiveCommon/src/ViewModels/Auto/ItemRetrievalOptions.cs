@@ -11,6 +11,14 @@ namespace Dravafen.Automotive.Common.ViewModels.Auto
 		IncludePurchaseCost = 0x10,
 		IncludePayments = 0x20,
 		IncludeIssues = 0x40,
-		All = 126
+		All = 126,
+
+		Minimal = 0,
+		// The title status is always mapped: this bit asks for nothing more.
+		TitleStatus = 0x1,
+		Images = IncludeMedia,
+		Options = IncludeOptions,
+		Default = IncludeMedia | IncludeOptions,
+		Detailed = All
 	}
 }

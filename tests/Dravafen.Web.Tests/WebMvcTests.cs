@@ -82,6 +82,7 @@ namespace Dravafen.Tests
         {
         }
 
+        // These tests run in their own assembly, whose process looks hosted at "/".
         static WebMvcTests()
         {
             AppDomain.CurrentDomain.SetData(".appVPath", "/");

@@ -1,0 +1,8 @@
+namespace Dravafen.Common.Collections
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,46 @@
+using System.Data.Entity;
+using Dravafen.Automotive.Common.Configuration;
+using Dravafen.Automotive.Common.Domain.Auto;
+using Dravafen.Automotive.Common.Domain.Common;
+using Dravafen.Automotive.Common.Domain.Security;
+using Dravafen.Automotive.Common.Localization;
+using Dravafen.Automotive.Common.Logging;
+using Dravafen.Data.Entity;
+using Microsoft.AspNet.Identity.EntityFramework;
+
+namespace Dravafen.Automotive.Common.Data
+{
+    /// <summary>
+    /// The application's database: the Identity users and roles, the entities that the mapping
+    /// classes of this assembly configure and those that services reach through repositories.
+    /// The connection string is the one named "DefaultConnection".
+    /// </summary>
+    public class ApplicationDbContext : IdentityDbContext<ApplicationUser, ApplicationRole, long, ApplicationUserLogin, ApplicationUserRole, ApplicationUserClaim>, IDbContext
+    {
+        static ApplicationDbContext()
+        {
+            Database.SetInitializer(new ApplicationDbInitializer());
+        }
+
+        public ApplicationDbContext() : base("DefaultConnection")
+        {
+        }
+
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        {
+            base.OnModelCreating(modelBuilder);
+            modelBuilder.Configurations.AddFromAssembly(typeof(ApplicationDbContext).Assembly);
+            modelBuilder.Entity<Setting>();
+            modelBuilder.Entity<Company>();
+            modelBuilder.Entity<Partner>();
+            modelBuilder.Entity<Media>();
+            modelBuilder.Entity<ExpenseType>();
+            modelBuilder.Entity<InventoryPartSale>();
+            modelBuilder.Entity<UserBlackList>();
+            modelBuilder.Entity<Language>();
+            modelBuilder.Entity<Log>();
+            modelBuilder.Entity<ActivityLog>();
+            modelBuilder.Entity<ActivityLogType>();
+        }
+    }
+}

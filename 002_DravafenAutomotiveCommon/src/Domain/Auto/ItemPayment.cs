@@ -1,0 +1,37 @@
+using System;
+using Dravafen.Automotive.Common.Domain.Security;
+using Dravafen.Common.Domain;
+
+namespace Dravafen.Automotive.Common.Domain.Auto
+{
+    public class ItemPayment : Model
+    {
+        public virtual int Id { get; set; }
+
+        public virtual int ItemId { get; set; }
+
+        public virtual Item Item { get; set; }
+
+        public virtual decimal PaymentAmount { get; set; }
+
+        public virtual DateTime PaymentDate { get; set; }
+
+        public virtual int PaymentMethodId { get; set; }
+
+        public virtual int PaymentTypeId { get; set; }
+
+        public virtual string Comments { get; set; }
+
+        public virtual long CreatedBy { get; set; }
+
+        public virtual ApplicationUser CreatedByUser { get; set; }
+
+        public virtual DateTime CreatedOn { get; set; }
+
+        public virtual long? LastEditBy { get; set; }
+
+        public virtual ApplicationUser LastEditByUser { get; set; }
+
+        public virtual DateTime? LastEditOn { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using Microsoft.AspNet.Identity.EntityFramework;
+
+namespace Dravafen.Automotive.Common.Domain.Security
+{
+    public class ApplicationUserLogin : IdentityUserLogin<long>
+    {
+    }
+}

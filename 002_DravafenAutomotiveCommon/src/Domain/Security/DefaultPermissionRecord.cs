@@ -1,0 +1,6 @@
+namespace Dravafen.Automotive.Common.Domain.Security
+{
+    public class DefaultPermissionRecord
+    {
+    }
+}

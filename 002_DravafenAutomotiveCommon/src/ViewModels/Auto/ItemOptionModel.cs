@@ -1,0 +1,21 @@
+using Dravafen.Common.Domain;
+
+namespace Dravafen.Automotive.Common.ViewModels.Auto
+{
+    public class ItemOptionModel : IModel
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Value { get; set; }
+
+        public string Category { get; set; }
+
+        public bool IsNew { get; set; }
+
+        public bool IsDirty { get; set; }
+
+        public bool IsDeleted { get; set; }
+    }
+}
