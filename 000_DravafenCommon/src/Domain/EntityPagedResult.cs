@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using System;
+using Dravafen.Common.Collections.Pagination;
 
 namespace Dravafen.Common.Domain
 {
@@ -7,11 +8,23 @@ namespace Dravafen.Common.Domain
     /// </summary>
     public class EntityPagedResult<T> : EntitySetResult<T>
     {
-        public EntityPagedResult(IEnumerable<T> entities, int totalCount, bool success) : base(entities, success)
+        public EntityPagedResult(IPagedList<T> page, bool success) : base(page, success)
         {
-            TotalCount = totalCount;
         }
 
-        public int TotalCount { get; set; }
+        public IPagedList<T> Paged
+        {
+            get { return (IPagedList<T>)Entity; }
+        }
+
+        public int TotalCount
+        {
+            get { return Paged == null ? 0 : Paged.TotalCount; }
+        }
+
+        public new static EntityPagedResult<T> Failed(Exception exception)
+        {
+            return new EntityPagedResult<T>(null, false).AddError(exception.Message);
+        }
     }
 }

@@ -6,5 +6,7 @@ namespace Dravafen.Common.Security
     public interface IUser
     {
         string UserName { get; }
+
+        TKey GetIdValue<TKey>();
     }
 }

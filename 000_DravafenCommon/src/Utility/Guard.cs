@@ -6,6 +6,17 @@ namespace Dravafen.Common.Utility
     public static class Guard
     {
         /// <summary>
+        /// Throws <see cref="ArgumentNullException"/> with the argument's name when it is null.
+        /// </summary>
+        public static void NotNull(object argument, string name)
+        {
+            if (argument == null)
+            {
+                throw new ArgumentNullException(name);
+            }
+        }
+
+        /// <summary>
         /// Throws <see cref="ArgumentNullException"/> named after the argument when it is null.
         /// </summary>
         public static void NotNull<T>(Expression<Func<T>> argument) where T : class

@@ -12,6 +12,38 @@ namespace Dravafen.Common.Utility
         }
 
         /// <summary>
+        /// Throws <see cref="ArgumentNullException"/> with the name when the value is null.
+        /// </summary>
+        public static void NotNull(this object value, string name)
+        {
+            Guard.NotNull(value, name);
+        }
+
+        /// <summary>
+        /// Converts the value, or the invariant text of it, to the given type.
+        /// </summary>
+        public static object As(this object value, Type type)
+        {
+            var text = value as string;
+            return text != null && type != typeof(string)
+                ? TypeHelper.GetTypeConverter(type).ConvertFromInvariantString(text)
+                : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The exception's message followed by those of its inner exceptions.
+        /// </summary>
+        public static string ToFriendlyString(this Exception exception)
+        {
+            var messages = new System.Collections.Generic.List<string>();
+            for (var current = exception; current != null; current = current.InnerException)
+            {
+                messages.Add(current.Message);
+            }
+            return string.Join(" ", messages);
+        }
+
+        /// <summary>
         /// Copies the value of every public readable and writable property onto the target.
         /// </summary>
         public static void CopyValuesTo<T>(this T source, T target)

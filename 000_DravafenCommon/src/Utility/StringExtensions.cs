@@ -11,5 +11,23 @@ namespace Dravafen.Common.Utility
         {
             return text.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
         }
+
+        public static string EmptyIfNull(this string text)
+        {
+            return text ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The text cut to at most the given length.
+        /// </summary>
+        public static string Substring(this string text, int maxLength)
+        {
+            return text.Length > maxLength ? text.Substring(0, maxLength) : text;
+        }
+
+        public static bool Contains(this string text, string value, StringComparison comparison)
+        {
+            return text.IndexOf(value, comparison) >= 0;
+        }
     }
 }

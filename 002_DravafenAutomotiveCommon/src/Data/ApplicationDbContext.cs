@@ -41,6 +41,8 @@ namespace Dravafen.Automotive.Common.Data
             modelBuilder.Entity<Log>();
             modelBuilder.Entity<ActivityLog>();
             modelBuilder.Entity<ActivityLogType>();
+            modelBuilder.Entity<PermissionRecord>().HasMany(p => p.ApplicationRoles).WithMany()
+                .Map(m => m.ToTable("PermissionRecordRoleMapping").MapLeftKey("PermissionRecordId").MapRightKey("RoleId"));
         }
     }
 }

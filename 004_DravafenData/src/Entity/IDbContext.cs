@@ -5,5 +5,8 @@ namespace Dravafen.Data.Entity
     /// </summary>
     public interface IDbContext
     {
+        System.Data.Entity.Database Database { get; }
+
+        int SaveChanges();
     }
 }

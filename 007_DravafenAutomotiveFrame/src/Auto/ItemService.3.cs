@@ -165,7 +165,7 @@ namespace Dravafen.Automotive.Frame.Auto
                 statsData.TotalPriceByDocType =
                     _itemRepository.Table.Where(selector)
                         .GroupBy(x => new {x.DocType})
-                        .Select(x => new ItemStatisticTotalPrice{DocType = x.Key.DocType, Price = x.Sum(item => item.RetailCost), Count = x.Count()}).OrderBy(x=> x.Price);
+                        .Select(x => new ItemStatisticTotalPrice{DocType = x.Key.DocType.ToString(), Price = x.Sum(item => item.RetailCost), Count = x.Count()}).OrderBy(x=> x.Price);
 
                 statsData.TotalBestPrice = _itemRepository.Table.Where(selector).OrderBy(x => x.BestPrice);
 

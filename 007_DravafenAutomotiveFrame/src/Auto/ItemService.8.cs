@@ -1,27 +1,10 @@
-using Autofac;
-using Hangfire;
 using Dravafen.Automotive.Common.Domain.Auto;
 using Dravafen.Automotive.Common.Domain.Finance;
 using Dravafen.Automotive.Common.Services.Auto;
-using Dravafen.Automotive.Data.Repositories.Auto;
 using Dravafen.Common.Collections.Linq;
-using Dravafen.Common.Data.Models;
-using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using Dravafen.Web.Services;
-using Dravafen.Web.Services.Storage;
-using Dravafen.Common.Utils.Logging;
-using Dravafen.Automotive.Data;
-using Dravafen.Automotive.Data.Repositories.Common;
-using Dravafen.Automotive.Data.Repositories.Common.Search;
-using Dravafen.Common.Data;
-using System.Web;
-using System.Web.Hosting;
-using FluentFTP;
-using Dravafen.Automotive.Data.Repositories.ModuleSettings;
-using Dravafen.Automotive.Common.Settings;
 using Dravafen.Automotive.Common.Services.Common.Search;
 
 namespace Dravafen.Automotive.Frame.Auto

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Dravafen.Common.Collections;
+using Dravafen.Common.Collections.Linq;
 using Dravafen.Common.Domain;
 using Dravafen.Common.Utility;
 using Dravafen.Common.Caching;
 using Dravafen.Automotive.Common.Services.Auto;
 using Dravafen.Common.Notification;
-using Dravafen.Automotive.Common.Utility.Extensions;
 using Dravafen.Automotive.Common.Domain.Auto;
 using Dravafen.Web;
 using Dravafen.Web.Frame;
@@ -21,7 +21,7 @@ using Dravafen.Automotive.Common.Domain.Security;
 namespace Dravafen.Automotive.Frame.Auto
 {
 
-    public class ItemService : IItemService
+    public partial class ItemService : IItemService
     {
         private readonly IEventPublisher _eventPublisher;
         private readonly IRepository<Item> _itemRepository;

@@ -187,7 +187,13 @@ namespace Dravafen.Automotive.Frame.Configuration
 
         public T LoadSetting<T>(int storeId = 0) where T : ISettings, new()
         {
-            throw new NotSupportedException();
+            var settings = new T();
+            foreach (var property in typeof(T).GetProperties().Where(p => p.CanWrite))
+            {
+                var key = typeof(T).Name + "." + property.Name;
+                property.SetValue(settings, GetSettingByKey(property.PropertyType, key, property.GetValue(settings), storeId));
+            }
+            return settings;
         }
 
         public void DeleteSetting<T>(T setting)

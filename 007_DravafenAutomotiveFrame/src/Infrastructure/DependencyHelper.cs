@@ -9,6 +9,7 @@ using Dravafen.Automotive.Common.Data;
 using Dravafen.Common.Utility;
 using Dravafen.Data;
 using Dravafen.Data.Entity;
+using Dravafen.Web.Frame.Infrastructure;
 
 namespace Dravafen.Automotive.Frame.Infrastructure
 {

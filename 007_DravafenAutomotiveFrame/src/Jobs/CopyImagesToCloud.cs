@@ -25,7 +25,7 @@ namespace Dravafen.Automotive.Frame.Jobs
     public class CopyImagesToCloud
     {
         private readonly ILogger _logger = new TextLoggerFactory().GetLogger(typeof(CopyImagesToCloud));
-        private AutomotiveDataContext _context;
+        private ApplicationDbContext _context;
         private readonly WebClient _webClient = new WebClient();
         private FtpClient _ftp;
         /// <summary>
@@ -40,7 +40,7 @@ namespace Dravafen.Automotive.Frame.Jobs
         }
         public void TrySync()
         {
-            _context = new AutomotiveDataContext();
+            _context = new ApplicationDbContext();
             _ftp = new FtpClient
             {
                 Host = "203.0.113.10",
