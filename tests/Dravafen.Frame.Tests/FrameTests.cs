@@ -7,7 +7,11 @@ using Dravafen.Automotive.Common.Domain.Common;
 using Dravafen.Automotive.Common.Logging;
 using Dravafen.Automotive.Common.Services.Auto;
 using Dravafen.Automotive.Common.Services.Common;
+using Dravafen.Automotive.Common.Domain.Security;
 using Dravafen.Automotive.Frame.Auto;
+using Dravafen.Automotive.Frame.Security;
+using Microsoft.AspNet.Identity;
+using Microsoft.Owin.Security.DataProtection;
 using Dravafen.Common.Logging;
 using Dravafen.Data;
 using Dravafen.Web.Frame;
@@ -96,6 +100,93 @@ namespace Dravafen.Tests
         {
             Resolve<ILoggerService>().InsertLog(LogLevel.Warning, "Photo sync skipped a file");
             Assert.Contains(Resolve<IRepository<Log>>().Table.ToList(), l => l.ShortMessage == "Photo sync skipped a file");
+        }
+
+        [Fact]
+        public void ItemAggregatesAreChangedAndKeptOnUpdate()
+        {
+            var items = Resolve<IItemService>();
+            var item = items.AddItem(NewItem("Lada", 2000)).Entity;
+            var sunroof = items.AddItemOption(new ItemOption { Name = "Sunroof", Category = "Comfort" }).Entity;
+            items.ChangeItemOptions(item, new[] { sunroof });
+            items.ChangeItemExpenses(item, new[] { new ItemExpense { ExpenseType = "Towing", ExpenseAmount = 80, ExpenseDate = DateTime.Today, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now } });
+            items.ChangeItemIssues(item, new[] { new ItemIssue { IssueName = "Brakes", EstimatedOn = DateTime.Today, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now } });
+            items.UpdateItemPayments(item, new[] { new ItemPayment { PaymentAmount = 500, PaymentDate = DateTime.Today, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now } });
+            items.UpdateItem(item);
+            EngineContext.Current.ContainerManager.EndScope();
+
+            var stored = Resolve<IItemService>().GetItem(item.Id).Entity;
+            Assert.Equal("Sunroof", stored.Options.Single().Name);
+            Assert.Equal(80, stored.ExpenseList.Single().ExpenseAmount);
+            Assert.Equal("Brakes", stored.Issues.Single().IssueName);
+            Assert.Equal(500, stored.Payments.Single().PaymentAmount);
+            Assert.Equal(sunroof.Id, Resolve<IItemService>().GetItemOptions("sun", null, true).Set.Single().Id);
+        }
+
+        [Fact]
+        public void CatalogPlateTruckingCartTitleTrackingAndPartSales()
+        {
+            var items = Resolve<IItemService>();
+            var volvo = items.AddMakeIfNotExists("Volvo");
+            Assert.Equal(volvo.Id, items.AddMakeIfNotExists("Volvo").Id);
+            var v70 = items.AddManufacturerModel(new ManufacturerModel { Name = "V70", ManufacturerId = volvo.Id }).Entity;
+            Assert.Single(items.GetManufacturers("volv", null, true).Set);
+
+            items.AddPlateTrucking(new PlateTrucking { No = "PL-1", MakeId = volvo.Id, ModelId = v70.Id, GivenDate = DateTime.Today, Status = (int)PlateTruckingStatus.GivenToCustomer });
+            Assert.Equal(1, items.GetPlateTruckings("PL-1", null, 0, 10, true).TotalCount);
+            Assert.Contains(items.GetPlateTrackingStats().CountByStatus, c => c.Key == PlateTruckingStatus.GivenToCustomer && c.Value == 1);
+
+            var item = items.AddItem(NewItem("Opel", 3000)).Entity;
+            items.AddToCart(new ShoppingCart { ItemId = item.Id, Token = "cart-1", Price = 3000, CreatedOn = DateTime.Now });
+            Assert.Single(items.GetCartItems("cart-1", CartItemStatus.Pending, null));
+            items.SaveCart("cart-1", new ShoppingCart[0]);
+            Assert.Empty(items.GetCartItems("cart-1", null, null));
+
+            items.AddTitleStatusTrack(new ItemTitleStatusTrack { ItemId = item.Id, Status = "Sent", Location = "DMV", GivenById = item.CreatedBy, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
+            Assert.Equal("DMV", items.GetTitleStatusTrackList(item.Id, null, null, 0, 10, true).Set.Single().Location);
+            items.AddTitleStatusDue(new TitleStatusDue { Name = "Opel title", Vin = item.Vin, DatePurchase = DateTime.Today, DateDue = DateTime.Today.AddDays(30) });
+            Assert.Equal(1, items.GetTitleStatusDue("opel", null, 0, 10, true).TotalCount);
+
+            items.AddInventoryPartSale(new InventoryPartSale { ShortName = "Mirror", LotCost = 10, LotSoldPrice = 25 });
+            Assert.Equal(1, items.GetInventoryPartSales("mirror", null, 0, 10, true).TotalCount);
+            Assert.NotNull(items.GetInventoryPartSalesStatisticData(null, 0, 10));
+        }
+
+        [Fact]
+        public void PartnersAreAddedAndPaged()
+        {
+            var partners = Resolve<IPartnerService>();
+            partners.AddPartner(new Partner { Name = "Tow & Co", Ratio = 0.5m });
+            Assert.Equal(1, partners.GetPartnersPaged("tow", 0, 10, null, true).TotalCount);
+        }
+
+        /// <summary>
+        /// The host's data protection that Startup hands to the container; here it keeps data as it is.
+        /// </summary>
+        private class PlainProtection : IDataProtectionProvider, IDataProtector
+        {
+            public IDataProtector Create(params string[] purposes) { return this; }
+            public byte[] Protect(byte[] userData) { return userData; }
+            public byte[] Unprotect(byte[] protectedData) { return protectedData; }
+        }
+
+        [Fact]
+        public void UsersAreCreatedFoundGivenRolesAndBlackListed()
+        {
+            EngineContext.Current.ContainerManager.AddComponentInstance(typeof(IDataProtectionProvider), new PlainProtection());
+            var manager = ApplicationUserManager.Create(null, null);
+            var user = new ApplicationUser { UserName = "buyer", Email = "buyer@dealer.test", IsActive = true, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now };
+            Assert.True(manager.Create(user, "secret").Succeeded);
+            Assert.False(manager.Create(new ApplicationUser { UserName = "other", Email = "buyer@dealer.test" }, "secret").Succeeded);
+            Assert.False(manager.Create(new ApplicationUser { UserName = "third", Email = "third@dealer.test" }, "X1").Succeeded);
+
+            manager.AddToRole(user.Id, "Registered");
+            Assert.True(manager.IsInRole(user.Id, "Registered"));
+            Assert.True(manager.CheckPassword(manager.FindByName("buyer").Entity, "secret"));
+            Assert.False(manager.CheckPassword(manager.FindByName("buyer").Entity, "wrong"));
+
+            manager.AddBlackListedUser(new UserBlackList { Email = "buyer@dealer.test", Active = true });
+            Assert.True(manager.IsInBlackList((Dravafen.Common.Security.IUser)user));
         }
     }
 }
