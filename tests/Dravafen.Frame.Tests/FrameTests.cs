@@ -10,10 +10,14 @@ using Dravafen.Automotive.Common.Services.Common;
 using Dravafen.Automotive.Common.Domain.Security;
 using Dravafen.Automotive.Frame.Auto;
 using Dravafen.Automotive.Frame.Security;
+using Dravafen.Automotive.Frame.OAuth;
 using Microsoft.AspNet.Identity;
+using Microsoft.Owin;
+using Microsoft.Owin.Security.OAuth;
 using Microsoft.Owin.Security.DataProtection;
 using Dravafen.Common.Logging;
 using Dravafen.Data;
+using Dravafen.Data.Entity;
 using Dravafen.Web.Frame;
 using Xunit;
 
@@ -34,6 +38,7 @@ namespace Dravafen.Tests
                 context.Database.Initialize(true);
             }
             typeof(ItemService).ToString();
+            EngineContext.Current.ContainerManager.AddComponentInstance(typeof(IDataProtectionProvider), new PlainProtection());
         }
 
         public void Dispose()
@@ -93,6 +98,13 @@ namespace Dravafen.Tests
 
             var statistics = items.GetStatisticData("dealer.test", DocType.Published, null, null, null, null);
             Assert.Equal(2, statistics.TotalCount);
+        }
+
+        [Fact]
+        public void SqlRunsOnTheRepositorysDatabaseAndComesBackAsATable()
+        {
+            var table = Resolve<IRepository<Item>>().Context.Database.RunSql("SELECT Name FROM AspNetRoles ORDER BY Name");
+            Assert.Equal(new[] { "Administrators", "Registered" }, table.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Name"]));
         }
 
         [Fact]
@@ -173,7 +185,6 @@ namespace Dravafen.Tests
         [Fact]
         public void UsersAreCreatedFoundGivenRolesAndBlackListed()
         {
-            EngineContext.Current.ContainerManager.AddComponentInstance(typeof(IDataProtectionProvider), new PlainProtection());
             var manager = ApplicationUserManager.Create(null, null);
             var user = new ApplicationUser { UserName = "buyer", Email = "buyer@dealer.test", IsActive = true, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now };
             Assert.True(manager.Create(user, "secret").Succeeded);
@@ -187,6 +198,28 @@ namespace Dravafen.Tests
 
             manager.AddBlackListedUser(new UserBlackList { Email = "buyer@dealer.test", Active = true });
             Assert.True(manager.IsInBlackList((Dravafen.Common.Security.IUser)user));
+        }
+
+        private static OAuthGrantResourceOwnerCredentialsContext Grant(string userName, string password)
+        {
+            var context = new OAuthGrantResourceOwnerCredentialsContext(new OwinContext(), new OAuthAuthorizationServerOptions(), null, userName, password, new string[0]);
+            new AppAuthorizationServerProvider().GrantResourceOwnerCredentials(context).Wait();
+            return context;
+        }
+
+        [Fact]
+        public void TokensAreGrantedForTheRightPasswordOfAnActiveUserOnly()
+        {
+            var manager = ApplicationUserManager.Create(null, null);
+            manager.Create(new ApplicationUser { UserName = "driver", Email = "driver@dealer.test", IsActive = true, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now }, "wheel");
+            manager.Create(new ApplicationUser { UserName = "idle", Email = "idle@dealer.test", IsActive = false, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now }, "wheel");
+
+            var granted = Grant("driver", "wheel");
+            Assert.True(granted.IsValidated);
+            Assert.Equal("driver", granted.Ticket.Identity.Name);
+            Assert.Equal("invalid_grant", Grant("driver", "brake").Error);
+            Assert.Equal("invalid_grant", Grant("nobody", "wheel").Error);
+            Assert.Equal("invalid_grant", Grant("idle", "wheel").Error);
         }
     }
 }

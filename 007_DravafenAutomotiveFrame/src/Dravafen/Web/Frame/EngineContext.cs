@@ -33,6 +33,7 @@ namespace Dravafen.Web.Frame
             builder.RegisterType<EventPublisher>().As<IEventPublisher>().SingleInstance();
             builder.RegisterGeneric(typeof(EfRepository<>)).As(typeof(IRepository<>)).InstancePerRequest();
             builder.RegisterType<WebWorkContext>().As<IWorkContext>().InstancePerRequest();
+            builder.RegisterType<WebHelper>().As<Dravafen.Web.Utility.IWebHelper>().SingleInstance();
             foreach (var consumer in typeFinder.FindClassesOfType(typeof(IConsumer<>)))
             {
                 builder.RegisterType(consumer).AsImplementedInterfaces().InstancePerRequest();
