@@ -71,6 +71,7 @@ namespace Dravafen.Tests
             var first = companies.FindCompanies("baltic", 0, 10, null, true);
             Assert.True(first.Success);
             Assert.Equal(1, first.TotalCount);
+            Assert.Equal(1, companies.FindCompanies("baltic", 0, 10, null).TotalCount);
 
             companies.AddCompany(new Company { Name = "Baltic Trucks", IsSupplier = true });
             Assert.Equal(2, companies.FindCompanies("baltic", 0, 10, null, true).TotalCount);
@@ -84,7 +85,7 @@ namespace Dravafen.Tests
             var volvo = items.AddItem(NewItem("Volvo", 9000)).Entity;
             items.AddItem(NewItem("Saab", 7000));
 
-            var found = items.GetItems("dealer.test", DocType.Published, "volvo", null, null, null, null, null, 0, 10, null, true);
+            var found = items.GetItems("dealer.test", DocType.Published, "volvo", null, null, null, null, null, 0, 10, null);
             Assert.True(found.Success, string.Join(" ", found.Errors.Select(e => e.Message)));
             Assert.Equal(volvo.Id, found.Set.Single().Id);
 
@@ -157,10 +158,10 @@ namespace Dravafen.Tests
             items.AddTitleStatusTrack(new ItemTitleStatusTrack { ItemId = item.Id, Status = "Sent", Location = "DMV", GivenById = item.CreatedBy, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
             Assert.Equal("DMV", items.GetTitleStatusTrackList(item.Id, null, null, 0, 10, true).Set.Single().Location);
             items.AddTitleStatusDue(new TitleStatusDue { Name = "Opel title", Vin = item.Vin, DatePurchase = DateTime.Today, DateDue = DateTime.Today.AddDays(30) });
-            Assert.Equal(1, items.GetTitleStatusDue("opel", null, 0, 10, true).TotalCount);
+            Assert.Equal(1, items.GetTitleStatusDue("opel", null, 0, 10).TotalCount);
 
             items.AddInventoryPartSale(new InventoryPartSale { ShortName = "Mirror", LotCost = 10, LotSoldPrice = 25 });
-            Assert.Equal(1, items.GetInventoryPartSales("mirror", null, 0, 10, true).TotalCount);
+            Assert.Equal(1, items.GetInventoryPartSales("mirror", null, 0, 10).TotalCount);
             Assert.NotNull(items.GetInventoryPartSalesStatisticData(null, 0, 10));
         }
 

@@ -25,7 +25,7 @@ namespace Dravafen.Web.Frame.Entity
 
         public IQueryable<T> Table
         {
-            get { return _context.Set<T>(); }
+            get { return new StoreQueryable<T>(_context.Set<T>()); }
         }
 
         public T Get(int id)
