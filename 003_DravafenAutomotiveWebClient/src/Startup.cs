@@ -98,7 +98,7 @@ namespace Dravafen.Automotive.WebClient
 
 			OAuthConfig.Configure(app);
 
-			GlobalConfiguration.Configure(WebApiConfig.Register);
+			System.Web.Http.GlobalConfiguration.Configure(WebApiConfig.Register);
 
 			BundleConfig.RegisterBundles(BundleTable.Bundles);
 

@@ -13,7 +13,6 @@ using Dravafen.Automotive.Common.Domain.Security;
 using Dravafen.Automotive.Common.ViewModels.Account;
 using Dravafen.Automotive.Common.Logging;
 
-using Dravafen.Welmevio.Core.Domain.Security;
 using Dravafen.Web.Frame;
 using Dravafen.Web.Frame.Mvc.Controllers;
 using Dravafen.Web.Mvc.ActionFilters;

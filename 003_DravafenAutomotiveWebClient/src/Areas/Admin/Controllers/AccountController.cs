@@ -1,5 +1,4 @@
 using System.Web.Mvc;
-using Dravafen.Automotive.Common.ObjectModel.Common;
 using Dravafen.Automotive.Common.ViewModels.Common;
 using Dravafen.Common;
 using Dravafen.Common.Collections;

@@ -28,9 +28,9 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                 var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
                 // Skip is passed as the page argument and Take as the page size.
                 var results = _companyService.FindCompanies(search: request.Search, 
-                                                                       page: request.Skip,
-                                                                       pageSize: request.Take, 
-                                                                       applyOrderingFunction: applyOrdering)
+                                                                       skip: request.Skip,
+                                                                       take: request.Take, 
+                                                                       order: applyOrdering)
                                                         .Paged.Convert(x => x.ToModel());
                 return Content(results);
             }
@@ -48,8 +48,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                 var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
                 // The customer filter runs after paging, so a page can hold fewer than Take rows,
                 // and it may even be empty while later pages still have customers.
-                var results = _companyService.FindCompanies(search: request.Search, page: request.Skip,
-                                                                        pageSize: request.Take, applyOrderingFunction: applyOrdering).Paged
+                var results = _companyService.FindCompanies(search: request.Search, skip: request.Skip,
+                                                                        take: request.Take, order: applyOrdering).Paged
                                                                                         .Where(x => x.IsCustomer).Convert(x => x.ToModel());
                 return Content(results);
             }
@@ -67,8 +67,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                 var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
                 // As with customers, the supplier filter runs on the already paged rows, so page
                 // sizes vary and totals from the service may count non-suppliers.
-                var results = _companyService.FindCompanies(search: request.Search, page: request.Skip,
-                                                                        pageSize: request.Take, applyOrderingFunction: applyOrdering).Paged
+                var results = _companyService.FindCompanies(search: request.Search, skip: request.Skip,
+                                                                        take: request.Take, order: applyOrdering).Paged
                                                                                         .Where(x => x.IsSupplier).Convert(x => x.ToModel());
                 return Content(results);
             }
@@ -102,7 +102,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         {
                             // The entity is loaded writable and only these six fields are copied
                             // from the model; any other field sent by the client is ignored.
-                            var company = _companyService.GetCompany(model.Id, readOnly: false);
+                            var company = _companyService.GetCompany(model.Id, cached: false);
                             // An id that no longer exists is skipped silently and still reported
                             // as saved below.
                             if (company != null)

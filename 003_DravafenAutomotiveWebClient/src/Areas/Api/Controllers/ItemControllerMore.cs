@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
-using Dravafen.Automotive.Common.Utility;
 using Dravafen.Automotive.Common.ViewModels;
 using Dravafen.Automotive.Common.ViewModels.Auto;
 using Dravafen.Common.Collections;
 using Dravafen.Common.Data;
 using Dravafen.Common.Domain;
-using Dravafen.Common.Security.Owin;
 using Dravafen.Common.Utility;
 using Dravafen.Web.Http;
 using Newtonsoft.Json.Linq;
-using IHasId = Dravafen.Common.Domain.IHasId;
 
 namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 {
@@ -474,7 +471,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     orderer = model.CreateOrderer<Common.Domain.Auto.Item>();
                 }
                 
-                var items = _itemService.GetItems(host, model.DocType, search: model.Search, from: model.From, to: model.To, takeAll: null, useWordAnywhere: null, filterBy: model.FilterBy, skip: model.Skip, take: model.Take, orderer: orderer, keep: true);
+                var items = _itemService.GetItems(host, model.DocType, search: model.Search, from: model.From, to: model.To, displayAtHome: null, displayInCarList: null, filterBy: model.FilterBy, skip: model.Skip, take: model.Take, order: orderer, cached: true);
                 if (!items.Success)
                     return BadRequest(items.Errors);
 

@@ -10,10 +10,10 @@ using System.Web;
 using System.Web.Http;
 using Dravafen.Data.Entity;
 using Dravafen.Automotive.Common;
-using Dravafen.Automotive.Common.ObjectModel.Common;
+using Dravafen.Automotive.Common.Domain.Common;
+using Dravafen.Automotive.Common.ViewModels;
 using Dravafen.Automotive.Common.ViewModels.Common;
 using Dravafen.Automotive.Common.Services.Common;
-using Dravafen.Automotive.Frame.Authorization;
 using Dravafen.Web.Frame;
 using Dravafen.Common;
 using Dravafen.Common.Collections;
@@ -22,7 +22,6 @@ using Dravafen.Common.Utility;
 using Dravafen.Data;
 using Dravafen.Drawing.Utility;
 using Dravafen.Web.Frame.Http;
-using Dravafen.Web.Frame.Stages;
 using Dravafen.Automotive.Common.Domain.Auto;
 
 namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
