@@ -1,0 +1,1 @@
+<%@ Application Inherits="Dravafen.Automotive.WebClient.MvcApplication" Language="C#" %>

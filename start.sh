@@ -1,0 +1,55 @@
+#!/bin/bash
+# Starts the web application on this machine: MariaDB (database dravafen, made and seeded on the
+# first request), the build, fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080 and
+# https://127.0.0.1:8443 (a self-signed certificate made here), and an SMTP sink on 127.0.0.1:2525.
+# Files it makes go to $RUN_DIR (default /tmp/dravafen-run). Stop: ./start.sh stop
+set -e
+cd "$(dirname "$0")"
+APP="$PWD/003_DravafenAutomotiveWebClient/src"
+RUN_DIR="${RUN_DIR:-/tmp/dravafen-run}"
+if [ "$1" = "stop" ]; then
+    [ -f "$RUN_DIR/nginx.pid" ] && kill "$(cat "$RUN_DIR/nginx.pid")" || true
+    pkill -f fastcgi-mono-server4 || true
+    pkill -f "smtpd -n -c DebuggingServer" || true
+    exit 0
+fi
+mkdir -p "$RUN_DIR"
+# BundleConfig names asset folders of a client application that is not part of this repository:
+# they are made empty so that the bundles can be registered.
+mkdir -p "$APP"/Assets/jquery "$APP"/Assets/modernizr "$APP"/Scripts/common/{controllers,directives,services} \
+    "$APP"/Scripts/shared/{services,controllers} "$APP"/Scripts/client/controllers "$APP"/Scripts/admin/controllers
+if ! mysqladmin ping >/dev/null 2>&1; then
+    service mariadb start >/dev/null 2>&1 || (mysqld_safe >/dev/null 2>&1 &)
+    for i in $(seq 30); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
+fi
+mysql -e "CREATE USER IF NOT EXISTS 'dravafen'@'localhost' IDENTIFIED BY 'dravafen'; GRANT ALL ON *.* TO 'dravafen'@'localhost';"
+dotnet build Dravafen.slnx >/dev/null
+[ -f "$RUN_DIR/cert.pem" ] || openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=localhost \
+    -keyout "$RUN_DIR/key.pem" -out "$RUN_DIR/cert.pem" 2>/dev/null
+cat > "$RUN_DIR/nginx.conf" <<CONF
+pid $RUN_DIR/nginx.pid;
+error_log $RUN_DIR/nginx-error.log;
+events {}
+http {
+    access_log $RUN_DIR/nginx-access.log;
+    client_max_body_size 50m;
+    server {
+        listen 127.0.0.1:8080;
+        listen 127.0.0.1:8443 ssl;
+        ssl_certificate $RUN_DIR/cert.pem;
+        ssl_certificate_key $RUN_DIR/key.pem;
+        root $APP;
+        location / {
+            fastcgi_pass 127.0.0.1:9000;
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_param HTTPS \$https if_not_empty;
+        }
+    }
+}
+CONF
+nginx -c "$RUN_DIR/nginx.conf"
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
+nohup python3 -m smtpd -n -c DebuggingServer 127.0.0.1:2525 > "$RUN_DIR/smtp.log" 2>&1 &
+echo "http://127.0.0.1:8080/ and https://127.0.0.1:8443/ (the first request compiles views: allow 30 s)"
