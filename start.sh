@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the web application on this machine: MariaDB (database dravafen, made and seeded on the
 # first request), the build, fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080 and
-# https://127.0.0.1:8443 (a self-signed certificate made here), and an SMTP sink on 127.0.0.1:2525.
+# https://127.0.0.1:8443 (a self-signed certificate made here), and an SMTP sink on 127.0.0.1:25.
 # Files it makes go to $RUN_DIR (default /tmp/dravafen-run). Stop: ./start.sh stop
 set -e
 cd "$(dirname "$0")"
@@ -51,5 +51,5 @@ http {
 CONF
 nginx -c "$RUN_DIR/nginx.conf"
 MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
-nohup python3 -m smtpd -n -c DebuggingServer 127.0.0.1:2525 > "$RUN_DIR/smtp.log" 2>&1 &
+nohup python3 -m smtpd -n -c DebuggingServer 127.0.0.1:25 > "$RUN_DIR/smtp.log" 2>&1 &
 echo "http://127.0.0.1:8080/ and https://127.0.0.1:8443/ (the first request compiles views: allow 30 s)"

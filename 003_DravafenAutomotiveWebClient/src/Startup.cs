@@ -110,7 +110,11 @@ namespace Dravafen.Automotive.WebClient
 
 			DataProtectionProvider = app.GetDataProtectionProvider();
 			EngineContext.Current.ContainerManager.AddComponentInstance(typeof(IDataProtectionProvider), DataProtectionProvider);
-			
+
+			Hangfire.GlobalConfiguration.Configuration.UseInMemoryStorage().UseActivator(new ContainerJobActivator());
+			app.UseHangfireDashboard("/hangfire", new DashboardOptions { Authorization = new[] { new HangfireAuthorizationFilter() } });
+			app.UseHangfireServer();
+			QueueJobs();
 		}
 
 

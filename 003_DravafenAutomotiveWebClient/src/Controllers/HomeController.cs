@@ -58,6 +58,11 @@ namespace Dravafen.Automotive.WebClient.Controllers
             return Redirect("http://lot-site.example/car/list");
         }
 
+        public ActionResult Captcha()
+        {
+            return this.GetCaptcha();
+        }
+
         public ActionResult Contact()
         {
             ViewBag.Message = "Your contact page.";
@@ -74,7 +79,7 @@ namespace Dravafen.Automotive.WebClient.Controllers
                 {
                     var EmailAccount = new EmailAccount()
                     {
-                        Host = "mail.dealer-two.example",
+                        Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "mail.dealer-two.example",
                         Port = 25,
                         UserName = "postmaster@dealer-two.example",
                         Password = "<SMTP_PASSWORD>",
