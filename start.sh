@@ -50,6 +50,6 @@ http {
 }
 CONF
 nginx -c "$RUN_DIR/nginx.conf"
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
+nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
 nohup python3 -m smtpd -n -c DebuggingServer 127.0.0.1:25 > "$RUN_DIR/smtp.log" 2>&1 &
 echo "http://127.0.0.1:8080/ and https://127.0.0.1:8443/ (the first request compiles views: allow 30 s)"

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Dravafen.Common.Domain
 {
@@ -17,9 +18,13 @@ namespace Dravafen.Common.Domain
             get { return Entity; }
         }
 
+        /// <summary>
+        /// A succeeded result of the set, read now: a query is not left open while its entities
+        /// are used (MariaDB runs one reader at a time on a connection).
+        /// </summary>
         public static EntitySetResult<T> Succeeded(IEnumerable<T> entities)
         {
-            return new EntitySetResult<T>(entities, true);
+            return new EntitySetResult<T>(entities == null ? null : entities.ToList(), true);
         }
 
         public new static EntitySetResult<T> Failed(Exception exception)

@@ -233,7 +233,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual string ImageUrl { get; set; }
 
-        public virtual int? MediaCount { get; set; }
+        public virtual int MediaCount { get; set; }
 
         public virtual long CreatedBy { get; set; }
 

@@ -257,7 +257,7 @@ namespace Dravafen.Automotive.Common.ViewModels.Auto
 
         public string ImageSm { get; set; }
 
-        public int? MediaCount { get; set; }
+        public int MediaCount { get; set; }
 
         public string OnSaleAgo { get; set; }
 

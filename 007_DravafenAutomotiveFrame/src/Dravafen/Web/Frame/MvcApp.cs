@@ -6,8 +6,9 @@ using System.Web.Mvc;
 namespace Dravafen.Web.Frame
 {
     /// <summary>
-    /// The web application: at start the engine builds the container, the areas are registered
-    /// and MVC and Web API make their controllers through the container; at the end of each
+    /// The web application: at start the engine builds the container, the areas are registered,
+    /// views are found whatever the case of the URL, and MVC and Web API make their controllers
+    /// through the container; at the end of each
     /// request the request's services are disposed.
     /// </summary>
     public class MvcApp : HttpApplication
@@ -16,6 +17,8 @@ namespace Dravafen.Web.Frame
         {
             EngineContext.Initialize();
             AreaRegistration.RegisterAllAreas();
+            ViewEngines.Engines.Clear();
+            ViewEngines.Engines.Add(new Mvc.CaseInsensitiveRazorViewEngine());
             ControllerBuilder.Current.SetControllerFactory(EngineContext.Current.Resolve<IControllerFactory>());
             GlobalConfiguration.Configuration.Services.Replace(typeof(IHttpControllerActivator), EngineContext.Current.Resolve<IHttpControllerActivator>());
         }
