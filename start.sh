@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the web application on this machine: MariaDB (database dravafen, made and seeded on the
 # first request), the build, fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080 and
-# https://127.0.0.1:8443 (a self-signed certificate made here), and an SMTP sink on 127.0.0.1:25.
+# https://127.0.0.1:8443 (a self-signed certificate made here), an SMTP sink on 127.0.0.1:25 and
+# the FTP media host of the photo sync job on 127.0.0.1:21 (folder $RUN_DIR/ftp).
 # Files it makes go to $RUN_DIR (default /tmp/dravafen-run). Stop: ./start.sh stop
 set -e
 cd "$(dirname "$0")"
@@ -11,6 +12,7 @@ if [ "$1" = "stop" ]; then
     [ -f "$RUN_DIR/nginx.pid" ] && kill "$(cat "$RUN_DIR/nginx.pid")" || true
     pkill -f fastcgi-mono-server4 || true
     pkill -f "smtpd -n -c DebuggingServer" || true
+    pkill -f "pyftpdlib -i 127.0.0.1" || true
     exit 0
 fi
 mkdir -p "$RUN_DIR"
@@ -51,5 +53,7 @@ http {
 CONF
 nginx -c "$RUN_DIR/nginx.conf"
 nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
-nohup python3 -m smtpd -n -c DebuggingServer 127.0.0.1:25 > "$RUN_DIR/smtp.log" 2>&1 &
+nohup /usr/bin/python3 -m smtpd -n -c DebuggingServer 127.0.0.1:25 > "$RUN_DIR/smtp.log" 2>&1 &
+mkdir -p "$RUN_DIR/ftp"
+nohup /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -w -u "uploader@media-host.example" -P "<ftp-password>" -d "$RUN_DIR/ftp" > "$RUN_DIR/ftp.log" 2>&1 &
 echo "http://127.0.0.1:8080/ and https://127.0.0.1:8443/ (the first request compiles views: allow 30 s)"

@@ -43,7 +43,7 @@ namespace Dravafen.Automotive.Frame.Jobs
             _context = new ApplicationDbContext();
             _ftp = new FtpClient
             {
-                Host = "203.0.113.10",
+                Host = System.Configuration.ConfigurationManager.AppSettings["FtpHost"] ?? "203.0.113.10",
                 Port = 21,
                 Credentials = new NetworkCredential("uploader@media-host.example", "<ftp-password>")
             };
@@ -135,7 +135,7 @@ namespace Dravafen.Automotive.Frame.Jobs
                 {
                     // The stored path is relative to the dealer site, so it is appended to the
                     // site root; a failed download throws and is handled by the catch below.
-                    using (var memoryStream = new MemoryStream(_webClient.DownloadData("http://dealer-site.example" + media.MediaPath)))
+                    using (var memoryStream = new MemoryStream(_webClient.DownloadData((System.Configuration.ConfigurationManager.AppSettings["DealerSiteUrl"] ?? "http://dealer-site.example") + media.MediaPath)))
                     {
                         // Checked before the path is replaced, because afterwards the media path
                         // no longer matches the item's ImageUrl.
