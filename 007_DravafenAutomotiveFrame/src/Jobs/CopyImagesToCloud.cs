@@ -44,7 +44,7 @@ namespace Dravafen.Automotive.Frame.Jobs
             _ftp = new FtpClient
             {
                 Host = System.Configuration.ConfigurationManager.AppSettings["FtpHost"] ?? "203.0.113.10",
-                Port = 21,
+                Port = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FtpPort"] ?? "21"),
                 Credentials = new NetworkCredential("uploader@media-host.example", "<ftp-password>")
             };
 
