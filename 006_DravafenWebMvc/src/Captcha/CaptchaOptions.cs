@@ -166,7 +166,13 @@ namespace Dravafen.Web.Mvc.Captcha
 				};
             var matrix = new Matrix();
             matrix.Translate(0F, 0F);
+            // libgdiplus (Mono) has no warp and leaves a path of a few points: the text stays as it was.
+            var unwarped = (GraphicsPath)path.Clone();
             path.Warp(points, rect, matrix, WarpMode.Perspective, 0F);
+            if (path.PointCount < unwarped.PointCount / 2)
+            {
+                path = unwarped;
+            }
 
             // Draw the text.
             hatchBrush = new HatchBrush(HatchStyle.SmallConfetti,
