@@ -44,6 +44,7 @@ http {
         location / {
             fastcgi_pass 127.0.0.1:9000;
             include /etc/nginx/fastcgi_params;
+            fastcgi_param HTTP_HOST \$host:\$server_port;
             fastcgi_param PATH_INFO "";
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
             fastcgi_param HTTPS \$https if_not_empty;
