@@ -99,6 +99,8 @@ namespace Dravafen.Tests
 
             var statistics = items.GetStatisticData("dealer.test", DocType.Published, null, null, null, null);
             Assert.Equal(2, statistics.TotalCount);
+            Assert.Equal(16000m, statistics.TotalPriceByDocType.Single().Price);
+            Assert.Equal(2, statistics.ItemsByYear.Single().Count);
         }
 
         [Fact]
