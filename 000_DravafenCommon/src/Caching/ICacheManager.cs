@@ -12,10 +12,6 @@ namespace Dravafen.Common.Caching
         /// </summary>
         T Get<T>(string key, Func<T> acquire);
 
-        void Set(string key, object value);
-
-        void Remove(string key);
-
         /// <summary>
         /// Removes every value whose key starts with the pattern.
         /// </summary>

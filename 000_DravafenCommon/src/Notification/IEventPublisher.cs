@@ -12,17 +12,17 @@ namespace Dravafen.Common.Notification
     {
         public static void EntityInserted<T>(this IEventPublisher publisher, T entity)
         {
-            publisher.Publish(new ModelChanged<T>(entity, ChangeKind.Inserted));
+            publisher.Publish(new ModelChanged<T>(entity));
         }
 
         public static void EntityUpdated<T>(this IEventPublisher publisher, T entity)
         {
-            publisher.Publish(new ModelChanged<T>(entity, ChangeKind.Updated));
+            publisher.Publish(new ModelChanged<T>(entity));
         }
 
         public static void EntityDeleted<T>(this IEventPublisher publisher, T entity)
         {
-            publisher.Publish(new ModelChanged<T>(entity, ChangeKind.Deleted));
+            publisher.Publish(new ModelChanged<T>(entity));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Dravafen.Automotive.Frame.Medias
                 }
                 if (!_mediaRepository.Insert(media))
                 {
-                    return Failure("The media was not inserted.");
+                    return EntityResult<Media>.Failed().AddError("The media was not inserted.");
                 }
 
                 _eventPublisher.EntityInserted(media);
@@ -68,7 +68,7 @@ namespace Dravafen.Automotive.Frame.Medias
             {
                 if (!_mediaRepository.Update(media))
                 {
-                    return Failure("The media was not updated.");
+                    return EntityResult<Media>.Failed().AddError("The media was not updated.");
                 }
 
                 _eventPublisher.EntityUpdated(media);
@@ -146,7 +146,7 @@ namespace Dravafen.Automotive.Frame.Medias
             var media = FindMedia(mediaId);
             if (media == null)
             {
-                return Failure(string.Format("No media has the id {0}.", mediaId));
+                return EntityResult<Media>.Failed().AddError(string.Format("No media has the id {0}.", mediaId));
             }
 
             return DeleteMedia(media);
@@ -163,7 +163,7 @@ namespace Dravafen.Automotive.Frame.Medias
             {
                 if (!_mediaRepository.Delete(media))
                 {
-                    return Failure("The media was not deleted.");
+                    return EntityResult<Media>.Failed().AddError("The media was not deleted.");
                 }
 
                 _eventPublisher.EntityDeleted(media);
@@ -173,13 +173,6 @@ namespace Dravafen.Automotive.Frame.Medias
             {
                 return EntityResult<Media>.Failed(ex);
             }
-        }
-
-        private static EntityResult<Media> Failure(string error)
-        {
-            var result = EntityResult<Media>.Failed();
-            result.AddError(error);
-            return result;
         }
     }
 }

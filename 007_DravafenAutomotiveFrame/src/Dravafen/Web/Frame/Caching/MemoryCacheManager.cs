@@ -20,21 +20,11 @@ namespace Dravafen.Web.Frame.Caching
                 return (T)value;
             }
             var acquired = acquire();
-            Set(key, acquired);
-            return acquired;
-        }
-
-        public void Set(string key, object value)
-        {
-            if (value != null)
+            if (acquired != null)
             {
-                _cache.Set(key, value, ObjectCache.InfiniteAbsoluteExpiration);
+                _cache.Set(key, acquired, ObjectCache.InfiniteAbsoluteExpiration);
             }
-        }
-
-        public void Remove(string key)
-        {
-            _cache.Remove(key);
+            return acquired;
         }
 
         public void RemoveByPattern(string pattern)
