@@ -1,4 +1,7 @@
+using System;
 using System.Data.Entity;
+using System.Linq;
+using System.Linq.Expressions;
 using Dravafen.Automotive.Common.Configuration;
 using Dravafen.Automotive.Common.Domain.Auto;
 using Dravafen.Automotive.Common.Domain.Common;
@@ -43,6 +46,28 @@ namespace Dravafen.Automotive.Common.Data
             modelBuilder.Entity<ActivityLogType>();
             modelBuilder.Entity<PermissionRecord>().HasMany(p => p.ApplicationRoles).WithMany()
                 .Map(m => m.ToTable("PermissionRecordRoleMapping").MapLeftKey("PermissionRecordId").MapRightKey("RoleId"));
+        }
+
+        /// <summary>
+        /// Saves the changes. The item services replace an item's expenses, issues and payments by
+        /// taking the old rows off its lists (ItemService.ChangeItemExpenses and the like); a row
+        /// taken off its item is deleted, as its item is required.
+        /// </summary>
+        public override int SaveChanges()
+        {
+            ChangeTracker.DetectChanges();
+            DeleteTakenOff<ItemExpense>(x => x.Line);
+            DeleteTakenOff<ItemIssue>(x => x.Item);
+            DeleteTakenOff<ItemPayment>(x => x.Item);
+            return base.SaveChanges();
+        }
+
+        private void DeleteTakenOff<T>(Expression<Func<T, Item>> item) where T : class
+        {
+            foreach (var entry in ChangeTracker.Entries<T>().Where(x => x.State != EntityState.Added && x.State != EntityState.Deleted && x.Reference(item).CurrentValue == null).ToList())
+            {
+                entry.State = EntityState.Deleted;
+            }
         }
     }
 }

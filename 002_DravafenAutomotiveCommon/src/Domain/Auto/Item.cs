@@ -4,9 +4,14 @@ using Dravafen.Automotive.Common.Domain.Common;
 using Dravafen.Automotive.Common.Domain.Finance;
 using Dravafen.Automotive.Common.Domain.Security;
 using Dravafen.Common.Domain;
+using Newtonsoft.Json;
 
 namespace Dravafen.Automotive.Common.Domain.Auto
 {
+    /// <summary>
+    /// A vehicle. Its JSON form (the statistics' rows) holds its own columns only: a related record
+    /// would be read while the rows are still being read, and MariaDB has one open reader a connection.
+    /// </summary>
     public class Item : Model
     {
         public virtual int Id { get; set; }
@@ -59,12 +64,14 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual int? WarrantyId { get; set; }
 
+        [JsonIgnore]
         public virtual Warranty Warranty { get; set; }
 
         public virtual ItemFlags? Flags { get; set; }
 
         public virtual int PurchasedFromId { get; set; }
 
+        [JsonIgnore]
         public virtual Company PurchasedFrom { get; set; }
 
         public virtual DateTime PurchaseDate { get; set; }
@@ -99,6 +106,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual int? SoldToId { get; set; }
 
+        [JsonIgnore]
         public virtual Company SoldTo { get; set; }
 
         public virtual DateTime? SoldDate { get; set; }
@@ -115,6 +123,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual long? SalesmanId { get; set; }
 
+        [JsonIgnore]
         public virtual ApplicationUser Salesman { get; set; }
 
         public virtual string Comment { get; set; }
@@ -123,14 +132,17 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual int? TitleBrand { get; set; }
 
+        [JsonIgnore]
         public virtual TitleBrand Brand { get; set; }
 
         public virtual int? TitleStatusId { get; set; }
 
+        [JsonIgnore]
         public virtual ItemTitleStatus TitleStatus { get; set; }
 
         public virtual long? TitleStatusIdLastEditBy { get; set; }
 
+        [JsonIgnore]
         public virtual ApplicationUser TitleStatusIdLastEditByUser { get; set; }
 
         public virtual DateTime? TitleStatusIdLastEditOn { get; set; }
@@ -139,6 +151,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual long? TitStatusLastEditBy { get; set; }
 
+        [JsonIgnore]
         public virtual ApplicationUser TitStatusLastEditByUser { get; set; }
 
         public virtual DateTime? TitStatusLastEditOn { get; set; }
@@ -237,12 +250,14 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         public virtual long CreatedBy { get; set; }
 
+        [JsonIgnore]
         public virtual ApplicationUser CreatedByUser { get; set; }
 
         public virtual DateTime CreatedOn { get; set; }
 
         public virtual long? LastEditBy { get; set; }
 
+        [JsonIgnore]
         public virtual ApplicationUser LastEditByUser { get; set; }
 
         public virtual DateTime? LastEditOn { get; set; }
@@ -250,6 +265,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
         private ICollection<ItemOption> _options;
 
         // A new item starts with an empty list; EF's proxies replace it with their own.
+        [JsonIgnore]
         public virtual ICollection<ItemOption> Options
         {
             get { return _options ?? (_options = new List<ItemOption>()); }
@@ -258,6 +274,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         private ICollection<Media> _mediaList;
 
+        [JsonIgnore]
         public virtual ICollection<Media> MediaList
         {
             get { return _mediaList ?? (_mediaList = new List<Media>()); }
@@ -266,6 +283,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         private ICollection<ItemExpense> _expenseList;
 
+        [JsonIgnore]
         public virtual ICollection<ItemExpense> ExpenseList
         {
             get { return _expenseList ?? (_expenseList = new List<ItemExpense>()); }
@@ -274,6 +292,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         private ICollection<ItemIssue> _issues;
 
+        [JsonIgnore]
         public virtual ICollection<ItemIssue> Issues
         {
             get { return _issues ?? (_issues = new List<ItemIssue>()); }
@@ -282,6 +301,7 @@ namespace Dravafen.Automotive.Common.Domain.Auto
 
         private ICollection<ItemPayment> _payments;
 
+        [JsonIgnore]
         public virtual ICollection<ItemPayment> Payments
         {
             get { return _payments ?? (_payments = new List<ItemPayment>()); }
