@@ -16,6 +16,7 @@ using Dravafen.Web.Frame;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin;
+using Microsoft.Owin.Extensions;
 using Microsoft.Owin.Security.Cookies;
 using Microsoft.Owin.Security.DataProtection;
 using Owin;
@@ -113,6 +114,9 @@ namespace Dravafen.Automotive.WebClient
 
 			Hangfire.GlobalConfiguration.Configuration.UseInMemoryStorage().UseActivator(new ContainerJobActivator());
 			app.UseHangfireDashboard("/hangfire", new DashboardOptions { Authorization = new[] { new HangfireAuthorizationFilter() } });
+			// The middleware above runs before MVC maps its handler: at the default stage (PreHandlerExecute)
+			// Mono at times ran MVC's handler after the dashboard had answered (404 for /hangfire).
+			app.UseStageMarker(PipelineStage.ResolveCache);
 			app.UseHangfireServer();
 			QueueJobs();
 		}
