@@ -273,6 +273,7 @@ namespace Dravafen.Tests
             var signedIn = browser.PostAsync(Https + "account/login", new FormUrlEncodedContent(new Dictionary<string, string> { { "UserName", "admin" }, { "Password", "Admin-123" } })).Result;
             Assert.True((bool)Json(signedIn)["IsAdmin"]);
             Assert.Contains("data-api=\"item/getlist?docType=Published\"", Text(browser.GetAsync(Https + "admin/item/published").Result));
+            Assert.Contains("Recurring Jobs", Text(browser.GetAsync(Https + "hangfire/recurring").Result));
 
             var form = new MultipartFormDataContent { { new ByteArrayContent(Photo()), "file", "red.jpg" } };
             var media = Json(browser.PostAsync(Https + "admin/item/uploadimage?folder=client&itemId=" + id, form).Result);
@@ -306,6 +307,7 @@ namespace Dravafen.Tests
             var admin = Get(Http + "admin/item/published");
             Assert.Equal(HttpStatusCode.Redirect, admin.StatusCode);
             Assert.Contains("/account/login", admin.Headers.Location.ToString());
+            Assert.Contains("/account/login", Get(Http + "hangfire").Headers.Location.ToString());
         }
 
         [Fact]
