@@ -211,7 +211,9 @@ namespace Dravafen.Tests
             Assert.Equal("Red", (string)updated["Color"]);
             Assert.Empty(Json(Api("item/getitem/" + id))["Entity"]["Issues"]);
 
+            // The lists read the items that the first of them cached, in a request of its own.
             Assert.Contains(Json(Get(Http + "api/item/finditems?docType=Published&take=100&make=Volvo"))["Paged"], x => (int)x["Id"] == id);
+            Assert.Contains(Json(Api("item/getlist?docType=Published&take=100", null, token))["Paged"], x => (int)x["Id"] == id);
             Assert.Equal(1, (int)Json(Api("item/setflags", new { Item = new { Id = id }, Flags = "Marked" }, token))["Entity"]["Flags"]);
             Assert.True((bool)Json(Api("item/setsellready", new { Item = new { Id = id }, IsSellReady = true }, token))["Entity"]["IsSellReady"]);
             var statistics = Json(Api("item/getstatistics", new { DocType = "Published" }));

@@ -62,6 +62,16 @@ namespace Dravafen.Automotive.Common.Data
             return base.SaveChanges();
         }
 
+        /// <summary>
+        /// Entities kept in the static cache (CacheExtensions.Cached) outlive the request's context:
+        /// once it is disposed they load no more related records, and keep what was loaded.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            Configuration.LazyLoadingEnabled = false;
+            base.Dispose(disposing);
+        }
+
         private void DeleteTakenOff<T>(Expression<Func<T, Item>> item) where T : class
         {
             foreach (var entry in ChangeTracker.Entries<T>().Where(x => x.State != EntityState.Added && x.State != EntityState.Deleted && x.Reference(item).CurrentValue == null).ToList())
