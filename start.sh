@@ -9,10 +9,11 @@ cd "$(dirname "$0")"
 APP="$PWD/003_DravafenAutomotiveWebClient/src"
 RUN_DIR="${RUN_DIR:-/tmp/dravafen-run}"
 if [ "$1" = "stop" ]; then
-    [ -f "$RUN_DIR/nginx.pid" ] && kill "$(cat "$RUN_DIR/nginx.pid")" || true
-    pkill -f fastcgi-mono-server4 || true
-    pkill -f "smtpd -n -c DebuggingServer" || true
-    pkill -f "pyftpdlib -i 127.0.0.1" || true
+    # Ends only the processes that this command started, by the ids it kept.
+    for name in nginx fastcgi smtp ftp; do
+        [ -f "$RUN_DIR/$name.pid" ] && kill "$(cat "$RUN_DIR/$name.pid")" 2>/dev/null || true
+        rm -f "$RUN_DIR/$name.pid"
+    done
     exit 0
 fi
 mkdir -p "$RUN_DIR"
@@ -54,7 +55,10 @@ http {
 CONF
 nginx -c "$RUN_DIR/nginx.conf"
 nohup fastcgi-mono-server4 /applications=/:"$APP"/ /socket=tcp:127.0.0.1:9000 > "$RUN_DIR/fastcgi.log" 2>&1 &
+echo $! > "$RUN_DIR/fastcgi.pid"
 nohup /usr/bin/python3 -m smtpd -n -c DebuggingServer 127.0.0.1:25 > "$RUN_DIR/smtp.log" 2>&1 &
+echo $! > "$RUN_DIR/smtp.pid"
 mkdir -p "$RUN_DIR/ftp"
 nohup /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -w -u "uploader@media-host.example" -P "<ftp-password>" -d "$RUN_DIR/ftp" > "$RUN_DIR/ftp.log" 2>&1 &
+echo $! > "$RUN_DIR/ftp.pid"
 echo "http://127.0.0.1:8080/ and https://127.0.0.1:8443/ (the first request compiles views: allow 30 s)"

@@ -76,6 +76,7 @@ namespace Dravafen.Tests
             var item = NewItem(1, new Company { Name = "Auction Ltd" });
             item.Id = 7;
             item.DamageType = 3;
+            item.Expenses = 120;
             item.MediaList.Add(new Media { MediaPath = "/sm.jpg", MediaSize = "sm", MediaOrder = 2 });
             item.MediaList.Add(new Media { MediaPath = "/lg2.jpg", MediaSize = "lg", MediaOrder = 2 });
             item.MediaList.Add(new Media { MediaPath = "/lg1.jpg", MediaSize = "lg", MediaOrder = 1 });
@@ -109,7 +110,7 @@ namespace Dravafen.Tests
             Assert.Null(minimal.Options);
             Assert.Null(minimal.ExpenseList);
             Assert.Null(minimal.Payments);
-            Assert.Equal(3000 + 0, minimal.PurchaseCostIncExpenses ?? 3000);
+            Assert.Equal(3120, minimal.PurchaseCostIncExpenses);
 
             var forTheSite = ItemWithAggregates().ToModel(settings, ItemRetrievalOptions.Default);
             Assert.Equal(3, forTheSite.MediaList.Count());
