@@ -81,7 +81,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             return Content(result);
         }
 
-        [ HttpPost ]
+        [ HttpPost, CustomHttpAuthorize("Administrators") ]
         public IHttpActionResult Delete( [ FromBody ] ApplicationUserModel model )
         {
             try
@@ -261,7 +261,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             return Content( result );
         }
 
-        [ HttpPost ]
+        [ HttpPost, CustomHttpAuthorize("Administrators") ]
         public IHttpActionResult AddUserRole( [ FromBody ] ApplicationRole model )
         {
             try
@@ -281,7 +281,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             }
         }
 
-        [ HttpPost ]
+        [ HttpPost, CustomHttpAuthorize("Administrators") ]
         public IHttpActionResult DeleteUserRole( [ FromBody ] ApplicationRole model )
         {
             try
@@ -302,7 +302,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             }
         }
 
-        [ HttpPost ]
+        [ HttpPost, CustomHttpAuthorize("Administrators") ]
         public IHttpActionResult UpdateUserRole( [ FromBody ] ApplicationRole model )
         {
             try
