@@ -25,7 +25,7 @@ namespace Dravafen.Automotive.WebClient
 			{
 				AllowInsecureHttp = false,
 				TokenEndpointPath = new Microsoft.Owin.PathString("/api/token"),
-				AccessTokenExpireTimeSpan = TimeSpan.FromDays(8000),
+				AccessTokenExpireTimeSpan = TimeSpan.FromDays(14),
 				Provider = new AppAuthorizationServerProvider()
 			};
 

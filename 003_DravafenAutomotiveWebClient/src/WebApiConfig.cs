@@ -17,7 +17,7 @@ namespace Dravafen.Automotive.WebClient
 				defaults: new { id = RouteParameter.Optional }
 			);
 
-			config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
+			config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.LocalOnly;
 
 			//authorize all webapi endpoints
 			config.Filters.Add(new AuthorizeAttribute());
