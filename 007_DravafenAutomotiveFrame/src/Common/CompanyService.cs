@@ -16,6 +16,7 @@ using Dravafen.Web.Frame.Caching;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace Dravafen.Automotive.Frame.Common
 {
@@ -90,7 +91,7 @@ namespace Dravafen.Automotive.Frame.Common
                 .CachedOne($"app.company.byname-{name}");
         }
 
-        public EntityPagedResult<Company> FindCompanies(string search, int skip, int take, Action<Orderable<Company>> orderer, bool cached = false)
+        public EntityPagedResult<Company> FindCompanies(string search, int skip, int take, Action<Orderable<Company>> orderer, bool cached = false, Expression<Func<Company, bool>> where = null)
         {
             try
             {
@@ -114,6 +115,11 @@ namespace Dravafen.Automotive.Frame.Common
                            x.Name.ToString().Contains(search, StringComparison.InvariantCultureIgnoreCase)
                            || (!string.IsNullOrEmpty(x.OperationAuthority) && x.OperationAuthority.Contains(search, StringComparison.InvariantCultureIgnoreCase))
                          );
+                }
+
+                if (where != null)
+                {
+                    filter = filter.And(where);
                 }
 
                 var result = all.Where(filter);

@@ -3,6 +3,7 @@ using Dravafen.Common.Collections;
 using Dravafen.Common.Domain;
 using System;
 using System.Collections.Generic;
+using System.Linq.Expressions;
 
 namespace Dravafen.Automotive.Common.Services.Common
 {
@@ -56,7 +57,8 @@ namespace Dravafen.Automotive.Common.Services.Common
         /// <param name="take">The number of records to take from the right.</param>
         /// <param name="order">The sorted order.</param>
         /// <param name="cached">True to bypass cache.</param>
-        EntityPagedResult<Company> FindCompanies(string search, int skip, int take, Action<Orderable<Company>> order, bool cached = false);
+        /// <param name="where">A further condition the records must meet before paging, or null.</param>
+        EntityPagedResult<Company> FindCompanies(string search, int skip, int take, Action<Orderable<Company>> order, bool cached = false, Expression<Func<Company, bool>> where = null);
 
         /// <summary>
         /// Finds all items of repository.

@@ -46,11 +46,11 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             try
             {
                 var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
-                // The customer filter runs after paging, so a page can hold fewer than Take rows,
-                // and it may even be empty while later pages still have customers.
+                // The customer filter runs before paging, so a page holds up to Take customers and
+                // the total counts customers only.
                 var results = _companyService.FindCompanies(search: request.Search, skip: request.Skip,
-                                                                        take: request.Take, order: applyOrdering).Paged
-                                                                                        .Where(x => x.IsCustomer).Convert(x => x.ToModel());
+                                                                        take: request.Take, order: applyOrdering, where: x => x.IsCustomer).Paged
+                                                                                        .Convert(x => x.ToModel());
                 return Content(results);
             }
             catch (Exception ex)
@@ -65,11 +65,11 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
             try
             {
                 var applyOrdering = request.CreateOrderer<Dravafen.Automotive.Common.Domain.Common.Company>();
-                // As with customers, the supplier filter runs on the already paged rows, so page
-                // sizes vary and totals from the service may count non-suppliers.
+                // As with customers, the supplier filter runs before paging, so the total counts
+                // suppliers only.
                 var results = _companyService.FindCompanies(search: request.Search, skip: request.Skip,
-                                                                        take: request.Take, order: applyOrdering).Paged
-                                                                                        .Where(x => x.IsSupplier).Convert(x => x.ToModel());
+                                                                        take: request.Take, order: applyOrdering, where: x => x.IsSupplier).Paged
+                                                                                        .Convert(x => x.ToModel());
                 return Content(results);
             }
             catch (Exception ex)
@@ -89,10 +89,13 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     foreach (var model in models)
                     {
                         // The flags are checked in this order, so a model marked both new and
-                        // deleted is added, and a deleted model is never updated.
+                        // deleted is discarded, and a deleted model is never updated.
                         if (model.IsNew)
                         {
-                            _companyService.AddCompany(model.ToEntity());
+                            if (!model.IsDeleted)
+                            {
+                                _companyService.AddCompany(model.ToEntity());
+                            }
                         }
                         else if (model.IsDeleted)
                         {
