@@ -55,7 +55,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddPlateTrucking(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddPlateTrucking(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -109,7 +112,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddManufacturer(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddManufacturer(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -162,7 +168,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddManufacturerModel(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddManufacturerModel(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -217,7 +226,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddItemTitleStatus(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddItemTitleStatus(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -270,7 +282,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddExpenseType(model.ToEntity());
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddExpenseType(model.ToEntity());
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -323,7 +338,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddTitleBrand(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddTitleBrand(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -377,7 +395,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddWarranty(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddWarranty(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -429,7 +450,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            _itemService.AddItemOption(Common.ViewModels.Mappings.ToEntity(model));
+                            if (!model.IsDeleted)
+                            {
+                                _itemService.AddItemOption(Common.ViewModels.Mappings.ToEntity(model));
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -904,7 +928,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 
                     var itemResult = _itemService.GetItem(itemId, false);
                     var item = itemResult.Entity;
-
+                    if (item == null)
+                        return BadRequest("Item not found");
 
                     item.ImageUrl = picUrl;
                     var itemUpdateResult = _itemService.UpdateItem(item);
@@ -1065,8 +1090,11 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            model.CreatedBy = CurrentUser.GetIdValue<long>();
-                            _itemService.AddTitleStatusTrack(model.ToEntity());
+                            if (!model.IsDeleted)
+                            {
+                                model.CreatedBy = CurrentUser.GetIdValue<long>();
+                                _itemService.AddTitleStatusTrack(model.ToEntity());
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -1212,9 +1240,12 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            model.CreatedBy = CurrentUser.GetIdValue<long>();
-                            model.CreatedOn = DateTime.Now;
-                            _itemService.AddInventoryPartSale(model);
+                            if (!model.IsDeleted)
+                            {
+                                model.CreatedBy = CurrentUser.GetIdValue<long>();
+                                model.CreatedOn = DateTime.Now;
+                                _itemService.AddInventoryPartSale(model);
+                            }
                         }
                         else if (model.IsDeleted)
                         {
@@ -1268,9 +1299,12 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     {
                         if (model.IsNew)
                         {
-                            model.CreatedBy = CurrentUser.GetIdValue<long>();
-                            model.CreatedOn = DateTime.Now;
-                            _itemService.AddTitleStatusDue(model);
+                            if (!model.IsDeleted)
+                            {
+                                model.CreatedBy = CurrentUser.GetIdValue<long>();
+                                model.CreatedOn = DateTime.Now;
+                                _itemService.AddTitleStatusDue(model);
+                            }
                         }
                         else if (model.IsDeleted)
                         {

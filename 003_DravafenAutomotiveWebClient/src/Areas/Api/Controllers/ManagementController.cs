@@ -108,7 +108,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 					{
 						if (model.IsNew)
 						{
-							_partnerService.AddPartner(model.ToEntity());
+							if (!model.IsDeleted)
+							{
+								_partnerService.AddPartner(model.ToEntity());
+							}
 						}
 						else if (model.IsDeleted)
 						{
