@@ -294,9 +294,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 			string remoteFilePath;
 
 			using (var sr = posedFile.InputStream)
+			using (var image = Image.FromStream(sr))
 			{
-				var image = Image.FromStream(sr);
-
 				media = new Media
 				{
 					MediaId = Guid.NewGuid(),
@@ -312,7 +311,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 				remoteFilePath = Server.MapPath(mediaPath);
 				media.MediaPath =  Url.Content(mediaPath);
 
-				using (var stream = System.IO.File.OpenWrite(remoteFilePath))
+				using (var stream = System.IO.File.Create(remoteFilePath))
 				{
 					ImageHelper.WriteToStream(image, stream, image.Size, 75);
 					media.ContentLength = stream.Length;
