@@ -133,6 +133,7 @@ namespace Dravafen.Tests
             var granted = Token(Https, "admin", "Admin-123");
             Assert.Equal(HttpStatusCode.OK, granted.StatusCode);
             var token = (string)JObject.Parse(Text(granted))["access_token"];
+            Assert.InRange((long)JObject.Parse(Text(granted))["expires_in"], 1, 14 * 24 * 3600);
 
             var users = Get(Https + "api/account/getusers", token);
             Assert.Equal(HttpStatusCode.OK, users.StatusCode);
@@ -162,6 +163,13 @@ namespace Dravafen.Tests
             Assert.Equal(role, (string)Json(Api("account/getuserrole?roleId=" + roleId, null, token))["Entity"]["SystemName"]);
 
             var clerkToken = (string)Json(Token(Https, name, "Clerk-123"))["access_token"];
+            foreach (var call in new[] { "account/delete", "account/adduserrole", "account/updateuserrole", "account/deleteuserrole" })
+            {
+                var body = call == "account/delete" ? (object)new { Id = user["Id"] } : new { Id = roleId, Name = role + "X", SystemName = role + "X", Active = true };
+                Assert.Equal(HttpStatusCode.Unauthorized, Api(call, body, clerkToken).StatusCode);
+            }
+            Json(Api("account/deleteuserrole", new { Id = roleId }, token));
+            Assert.DoesNotContain(Json(Api("account/getuserroles?take=10", null, token)), r => (string)r["SystemName"] == role);
             var denied = Api("management/runsql", new { sql = "SELECT 1" }, clerkToken);
             Assert.Equal(HttpStatusCode.InternalServerError, denied.StatusCode);
             Assert.Contains("Permission denied!", Text(denied));
@@ -183,6 +191,18 @@ namespace Dravafen.Tests
             Json(Api("company/savelist", new[] { new { Name = customer, IsCustomer = true, IsNew = true } }, token));
             Assert.Equal(customer, (string)Json(Api("company/getcustomers?take=10&search=" + customer, null, token)).Single()["Name"]);
             Assert.Empty(Json(Api("company/getsuppliers?take=10&search=" + customer, null, token)));
+            // A page holds customers or suppliers only; a row added and deleted before the save is not stored.
+            var firm = Unique("Firm");
+            Json(Api("company/savelist", new[]
+            {
+                new { Name = firm + "A", IsSupplier = false, IsCustomer = false, IsNew = true, IsDeleted = false },
+                new { Name = firm + "B", IsSupplier = false, IsCustomer = true, IsNew = true, IsDeleted = false },
+                new { Name = firm + "C", IsSupplier = true, IsCustomer = false, IsNew = true, IsDeleted = false },
+                new { Name = firm + "D", IsSupplier = true, IsCustomer = true, IsNew = true, IsDeleted = true }
+            }, token));
+            Assert.Equal(firm + "B", (string)Json(Api("company/getcustomers?take=1&search=" + firm, null, token)).Single()["Name"]);
+            Assert.Equal(firm + "C", (string)Json(Api("company/getsuppliers?take=1&search=" + firm, null, token)).Single()["Name"]);
+            Assert.Equal(3, Json(Api("company/getlist?take=10&search=" + firm, null, token)).Count());
 
             var make = Unique("Make");
             Json(Api("item/savemanufacturers", new[] { new { Name = make, IsNew = true } }, token));
