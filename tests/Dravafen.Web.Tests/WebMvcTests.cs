@@ -6,12 +6,14 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.Http;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.SessionState;
 using Dravafen.Web.Mvc.ActionFilters;
 using Dravafen.Web.Mvc.ActionResults;
 using Dravafen.Web.Mvc.Captcha;
+using Dravafen.Web.Mvc.Extensions;
 using Dravafen.Web.Mvc.Routing.Extensions;
 using Xunit;
 
@@ -166,6 +168,11 @@ namespace Dravafen.Tests
             new AjaxAwareRedirectResult("~/account/login").ExecuteResult(context);
             Assert.Equal("App.Web.Goto('/account/login');", Body(ajax, context));
 
+            var quoted = new Request("x", "GET", "", new Dictionary<string, string> { { "X-Requested-With", "XMLHttpRequest" } });
+            context = Context(quoted);
+            new AjaxAwareRedirectResult("~/car/list?make=O'Brien").ExecuteResult(context);
+            Assert.Equal("App.Web.Goto('/car/list?make=O\\u0027Brien');", Body(quoted, context));
+
             var plain = new Request("x");
             context = Context(plain);
             new AjaxAwareRedirectResult("~/account/login").ExecuteResult(context);
@@ -182,6 +189,27 @@ namespace Dravafen.Tests
             new JsonNetResult { Data = new { Make = "Volvo", Year = 1999 } }.ExecuteResult(context);
             Assert.Equal("application/json", context.HttpContext.Response.ContentType);
             Assert.Equal("{\r\n  \"Make\": \"Volvo\",\r\n  \"Year\": 1999\r\n}".Replace("\r\n", Environment.NewLine), Body(request, context));
+        }
+
+        [Fact]
+        public void ValidModelStatesReadAsNoErrors()
+        {
+            Assert.Equal("", new ModelStateDictionary().ToFriendlyString());
+            Assert.Equal("", new System.Web.Http.ModelBinding.ModelStateDictionary().ErrorsString());
+        }
+
+        private class Page : IViewDataContainer
+        {
+            public ViewDataDictionary ViewData { get; set; }
+        }
+
+        [Fact]
+        public void PaginatorTemplateReplacesOnlyThePageNumber()
+        {
+            RouteTable.Routes.MapRoute("CarsOf2010", "cars/2010/{page}");
+            var context = Context(new Request("cars/2010/1"));
+            var html = new HtmlHelper(new ViewContext(context, new NamedViews(), new ViewDataDictionary(), new TempDataDictionary(), TextWriter.Null), new Page());
+            Assert.Contains(",'/cars/2010/{0}');", html.PaginatorX("cars", "CarsOf2010", 30, 10, 1));
         }
 
         /// <summary>
@@ -220,7 +248,7 @@ namespace Dravafen.Tests
             var ajax = new ExceptionContext(Context(new Request("x", "GET", "", new Dictionary<string, string> { { "X-Requested-With", "XMLHttpRequest" } }), route), new InvalidOperationException("boom"));
             new CustomHandleErrorAttribute().OnException(ajax);
             Assert.True(ajax.ExceptionHandled);
-            Assert.IsType<JsonResult>(ajax.Result);
+            Assert.Equal(new[] { "Message" }, ((HttpError)Assert.IsType<JsonResult>(ajax.Result).Data).Keys);
             Assert.Equal(500, ajax.HttpContext.Response.StatusCode);
 
             var page = new ExceptionContext(Context(new Request("x"), route), new InvalidOperationException("boom"));

@@ -42,7 +42,7 @@ namespace Dravafen.Web.Mvc.ActionFilters
                 // return json content
                 filterContext.Result = new JsonResult
                 {
-                    Data = new HttpError(filterContext.Exception, true),
+                    Data = new HttpError(filterContext.Exception, false),
                     JsonRequestBehavior = JsonRequestBehavior.AllowGet
                 };
             }

@@ -13,7 +13,7 @@ namespace Dravafen.Web.Mvc.ActionResults
             if (context.RequestContext.HttpContext.Request.IsAjaxRequest())
             {
                 string redirectUrl = UrlHelper.GenerateContentUrl(Url, context.HttpContext);
-                new JavaScriptResult { Script = string.Format("App.Web.Goto('{0}');", redirectUrl) }.ExecuteResult(context);
+                new JavaScriptResult { Script = string.Format("App.Web.Goto('{0}');", HttpUtility.JavaScriptStringEncode(redirectUrl)) }.ExecuteResult(context);
                 return;
             }
 

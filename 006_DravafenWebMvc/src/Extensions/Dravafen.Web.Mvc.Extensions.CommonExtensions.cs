@@ -41,7 +41,7 @@ namespace Dravafen.Web.Mvc.Extensions
 			{
 				return modelState.SelectMany(state => state.Value.Errors, (state, error) => error.ErrorMessage).ToList();
 			}
-			return null;
+			return Enumerable.Empty<string>();
 		}
 
 		public static IEnumerable<string> Errors(this System.Web.Http.ModelBinding.ModelStateDictionary modelState)
@@ -50,7 +50,7 @@ namespace Dravafen.Web.Mvc.Extensions
 			{
 				return modelState.SelectMany(state => state.Value.Errors, (state, error) => string.IsNullOrEmpty(error.ErrorMessage) ? error.Exception.Message : error.ErrorMessage).ToList();
 			}
-			return null;
+			return Enumerable.Empty<string>();
 		}
 
 		public static string ToFriendlyString(this ICollection<EntityError> errors)

@@ -139,7 +139,7 @@ namespace Dravafen.Web.Mvc.Extensions
 
 			var url = new UrlHelper(helper.ViewContext.RequestContext);
 
-			var template = url.RouteUrl(routeName, new {page = 0}).Replace("0", "{0}");
+			var template = url.RouteUrl(routeName, new {page = int.MaxValue}).Replace(int.MaxValue.ToString(), "{0}");
 
 			return "<script type=\"text/javascript\" language=\"javascript\">" +
 			       "(function(){delete new Paginator('" + name + "'," + countPages + "," + 14 + "," + currentPage + ",'" + template +
