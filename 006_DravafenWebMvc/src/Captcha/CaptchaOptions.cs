@@ -137,11 +137,12 @@ namespace Dravafen.Web.Mvc.Captcha
 
             SizeF size;
             float fontSize = _height + 4;
-            Font font;
+            Font font = null;
             // Adjust the font size until the text fits within the image.
             do
             {
                 fontSize--;
+                if (font != null) font.Dispose();
                 font = new Font(FontName, fontSize, FontStyle.Bold);
                 size = g.MeasureString(_text, font);
             } while (size.Width > _width);
@@ -171,10 +172,12 @@ namespace Dravafen.Web.Mvc.Captcha
             path.Warp(points, rect, matrix, WarpMode.Perspective, 0F);
             if (path.PointCount < unwarped.PointCount / 2)
             {
+                path.Dispose();
                 path = unwarped;
             }
 
             // Draw the text.
+            hatchBrush.Dispose();
             hatchBrush = new HatchBrush(HatchStyle.SmallConfetti,
                 ColorTranslator.FromHtml(ForeColor),
                 ColorTranslator.FromHtml(ForeColor));
@@ -193,7 +196,12 @@ namespace Dravafen.Web.Mvc.Captcha
 
             font.Dispose();
             hatchBrush.Dispose();
+            format.Dispose();
+            path.Dispose();
+            unwarped.Dispose();
+            matrix.Dispose();
             g.Dispose();
+            if (_image != null) _image.Dispose();
             _image = bitmap;
         }
         /// <summary>
