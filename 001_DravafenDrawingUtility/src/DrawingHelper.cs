@@ -186,7 +186,8 @@ namespace Dravafen.Drawing.Utility
         /// <param name="fillRectangle">The <see cref="Rectangle"/> that will bound the tile being drawn.</param>
         public static void DrawBoxTile(int cellSize, Color cellColor, Color alternateCellColor, Graphics gp, Rectangle fillRectangle)
         {
-            using (var bitmap = new TextureBrush(CreateBoxTile(cellSize, cellColor, alternateCellColor)))
+            using (var tile = CreateBoxTile(cellSize, cellColor, alternateCellColor))
+            using (var bitmap = new TextureBrush(tile))
             {
                 gp.FillRectangle(bitmap, fillRectangle);
             }

@@ -53,7 +53,7 @@ namespace Dravafen.Drawing.Utility
         /// <summary>
         /// Resize the image to the specified width and height.
         /// </summary>
-        /// <param name="imgToResize">The image to resize.</param>
+        /// <param name="imgToResize">The image to resize; it is disposed once saved.</param>
         /// <param name="saveAs">The file name, and path, to save the image as.</param>
         /// <param name="size">The size the image should be when it is resized.</param>
         /// <param name="quality">The quality of the resulting image, valid values are: 0-100.</param>
@@ -80,6 +80,9 @@ namespace Dravafen.Drawing.Utility
             }
         }
 
+        /// <summary>
+        /// Writes the image to the stream as a JPEG of the given size and quality (0-100), then disposes the image.
+        /// </summary>
         public static void WriteToStream(SD.Image imgToResize, Stream outputStream, Size size, int quality)
         {
             if (quality < 0 || quality > 100)
@@ -112,7 +115,10 @@ namespace Dravafen.Drawing.Utility
         /// <param name="quality">The quality of the resulting image, valid values are: 0-100.</param>
         public static void ResizeAndSave(string path, string saveAs, Size size, int quality)
         {
-            ImageHelper.ResizeAndSave(SD.Image.FromFile(path), saveAs, size, quality);
+            using (var image = SD.Image.FromFile(path))
+            {
+                ImageHelper.ResizeAndSave(image, saveAs, size, quality);
+            }
         }
 
         /// <summary>
