@@ -13,6 +13,9 @@ namespace Dravafen.Data.Management
 
         public static System.Windows.Forms.DialogResult Show()
         {
+            if (_connectionDialog == null)
+                new SqlServerConnectionDialog();
+
             return Microsoft.Data.ConnectionUI.DataConnectionDialog.Show(_connectionDialog);
         }
 

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows.Forms;
 using Dravafen.Data.Management;
 using Microsoft.Data.ConnectionUI;
@@ -10,9 +11,9 @@ namespace Dravafen.Tests
     /// </summary>
     public class ConnectionDialogTests
     {
-        private static DialogResult ShowAndAnswer(string connectionString, bool ok)
+        private static DialogResult ShowAndAnswer(string connectionString, bool ok, bool makeFirst = true)
         {
-            new SqlServerConnectionDialog();
+            if (makeFirst) new SqlServerConnectionDialog();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
@@ -31,6 +32,10 @@ namespace Dravafen.Tests
             Assert.Equal(DialogResult.OK, ShowAndAnswer("server=dbhost;database=cars", true));
             Assert.Equal("Data Source=dbhost;Initial Catalog=cars", SqlServerConnectionDialog.ConnectionString);
             Assert.Equal(DialogResult.Cancel, ShowAndAnswer("server=other", false));
+
+            // Show alone, with no dialog made before, opens one as well.
+            typeof(SqlServerConnectionDialog).GetField("_connectionDialog", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Assert.Equal(DialogResult.OK, ShowAndAnswer("server=dbhost", true, false));
         }
     }
 }
