@@ -104,6 +104,32 @@ namespace Dravafen.Tests
         }
 
         [Fact]
+        public void ItemListsKeepDocTypeDatesStatusKeywordsAndTheCallersOrder()
+        {
+            var items = Resolve<IItemService>();
+            var audi = NewItem("Audi", 5000);
+            audi.Affiliate = "lists.test"; audi.PurchaseDate = DateTime.Today.AddDays(-10); audi.DisplayInCarList = true; audi.Rebuildable = false;
+            items.AddItem(audi);
+            var bmw = items.AddItem(NewItem("Bmw", 6000)).Entity;
+            bmw.Affiliate = "lists.test";
+            items.UpdateItem(bmw);
+            var sold = NewItem("Citroen", 4000);
+            sold.Affiliate = "lists.test"; sold.DocType = DocType.Sold;
+            items.AddItem(sold);
+            var byMake = Dravafen.Common.Collections.Orderable<Item>.CreateHandler("Make", Dravafen.Common.Collections.SortDirection.Descending);
+            Func<string, DateTime?, bool, int[]> list = (search, from, cached) =>
+                items.GetItems("lists.test", DocType.Published, search, from, null, null, null, null, 0, 10, byMake, cached).Set.Select(x => x.Id).ToArray();
+
+            Assert.Equal(new[] { bmw.Id, audi.Id }, list(null, null, false));
+            Assert.Equal(new[] { bmw.Id }, list(null, DateTime.Today, false));
+            Assert.Equal(new[] { audi.Id }, list("damaged", null, false));
+            Assert.Equal(new[] { audi.Id }, list("published", null, true));
+            Assert.Equal(new[] { bmw.Id, audi.Id }, items.GetItems("lists.test", DocType.Published, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, 10, byMake).Set.Select(x => x.Id));
+            Assert.Equal(1, items.GetStatisticData("lists.test", DocType.Published, null, DateTime.Today, null, null).TotalCount);
+            Assert.Equal(1, items.GetStatisticData("lists.test", DocType.Published, "audi", null, null, null).TotalCount);
+        }
+
+        [Fact]
         public void SqlRunsOnTheRepositorysDatabaseAndComesBackAsATable()
         {
             var table = Resolve<IRepository<Item>>().Context.Database.RunSql("SELECT Name FROM AspNetRoles ORDER BY Name");

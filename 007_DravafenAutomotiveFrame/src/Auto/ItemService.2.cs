@@ -37,7 +37,7 @@ namespace Dravafen.Automotive.Frame.Auto {
                     items.Cached(cacheKey).AsQueryable();
 
                 where = x => x.DocType == docType && (string.IsNullOrEmpty(search)
-                                                      || search == "damaged" || search == "undamaged"
+                                                      || search == "damaged" || search == "undamaged" || search == "published" || search == "notpublished"
                                                       || x.Id.ToString().Contains(search, StringComparison.InvariantCultureIgnoreCase)
                                                       || x.Vin.Contains(search, StringComparison.InvariantCultureIgnoreCase)
                                                       || x.Make.Contains(search, StringComparison.InvariantCultureIgnoreCase)
@@ -53,36 +53,39 @@ namespace Dravafen.Automotive.Frame.Auto {
                                                       || (x.TitleStatusId.HasValue && x.TitleStatus != null && x.TitleStatus.Name.ToLower().Contains(search.ToLower(), StringComparison.InvariantCultureIgnoreCase))
                                                       || (x.Brand != null && x.Brand.Description.Contains(search, StringComparison.InvariantCultureIgnoreCase))
             );
-                if (string.IsNullOrEmpty(filterBy)) {
-                    if (docType == DocType.Purchase)
-                        filterBy = "PurchaseDate";
-                    else if (docType == DocType.Sold)
-                        filterBy = "SoldDate";
-                }
-                if (filterBy == "LotDate") {
-                    if (from != null)
-                        where = where.And(x => x.LotDate.HasValue && x.LotDate.Value.Date >= from.Value.Date);
-                    if (to != null)
-                        where = where.And(x => x.LotDate.HasValue && x.LotDate.Value.Date <= to.Value.Date);
-                } else if (filterBy == "PurchaseDate") {
-                    if (from != null)
-                        where = where.And(x => x.PurchaseDate.Date >= from.Value.Date);
-                    if (to != null)
-                        where = where.And(x => x.PurchaseDate.Date <= to.Value.Date);
-                } else if (filterBy == "SoldDate") {
-                    if (from != null)
-                        where = where.And(x => x.SoldDate.HasValue && x.SoldDate.Value.Date >= from.Value.Date);
-                    if (to != null)
-                        where = where.And(x => x.SoldDate.HasValue && x.SoldDate.Value.Date <= to.Value.Date);
-                }
-
                 items = itemsCached.AsQueryable();
             } else {
                 where = x => x.DocType == docType && (string.IsNullOrEmpty(search)
+                                                      || search == "damaged" || search == "undamaged" || search == "published" || search == "notpublished"
                                                       || x.Type.Contains(search)
                                                       || x.Description.ToString().Contains(search)
                                                       || x.Id.ToString().Contains(search)
             );
+            }
+            // The days from and to, whole, as values that the database query can take.
+            var fromDate = from?.Date;
+            var toDate = to?.Date.AddDays(1);
+            if (string.IsNullOrEmpty(filterBy)) {
+                if (docType == DocType.Purchase)
+                    filterBy = "PurchaseDate";
+                else if (docType == DocType.Sold)
+                    filterBy = "SoldDate";
+            }
+            if (filterBy == "LotDate") {
+                if (from != null)
+                    where = where.And(x => x.LotDate.HasValue && x.LotDate.Value >= fromDate);
+                if (to != null)
+                    where = where.And(x => x.LotDate.HasValue && x.LotDate.Value < toDate);
+            } else if (filterBy == "PurchaseDate") {
+                if (from != null)
+                    where = where.And(x => x.PurchaseDate >= fromDate);
+                if (to != null)
+                    where = where.And(x => x.PurchaseDate < toDate);
+            } else if (filterBy == "SoldDate") {
+                if (from != null)
+                    where = where.And(x => x.SoldDate.HasValue && x.SoldDate.Value >= fromDate);
+                if (to != null)
+                    where = where.And(x => x.SoldDate.HasValue && x.SoldDate.Value < toDate);
             }
 
             where = where.And(x => x.Affiliate.Contains(affiliate));
@@ -112,7 +115,7 @@ namespace Dravafen.Automotive.Frame.Auto {
 
             var itemsFiltered = items.Where(where);
             totalCount = itemsFiltered.Count();
-            return itemsFiltered.Ordered(orderer).OrderBy(x => x.DisplayInCarList == true ? 0 : 1).Paged(skip, take, totalCount).Succeeded();
+            return itemsFiltered.OrderBy(x => x.DisplayInCarList == true ? 0 : 1).Ordered(orderer).Paged(skip, take, totalCount).Succeeded();
         }
     }
 }

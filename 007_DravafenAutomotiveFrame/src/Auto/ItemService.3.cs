@@ -56,7 +56,7 @@ namespace Dravafen.Automotive.Frame.Auto
             }
             else
             {
-                selector = x => string.IsNullOrEmpty(search) || (x.Type.Contains(search)
+                selector = x => x.DocType == docType && (string.IsNullOrEmpty(search) || search == "damaged" || search == "undamaged" || x.Type.Contains(search)
                    || x.Description.ToString().Contains(search)
                    || x.Id.ToString().Contains(search));
             }
@@ -97,7 +97,7 @@ namespace Dravafen.Automotive.Frame.Auto
 
             
 
-            return results.Ordered(orderer).OrderBy(x => x.DisplayInCarList ? 0 : 1).Paged(skip, take, count).Succeeded();
+            return results.OrderBy(x => x.DisplayInCarList ? 0 : 1).Ordered(orderer).Paged(skip, take, count).Succeeded();
         }
 
         #endregion
@@ -118,6 +118,20 @@ namespace Dravafen.Automotive.Frame.Auto
         public ItemStatisticData GetStatisticData(string affiliate, DocType docType, string search, DateTime? from, DateTime? to, string filterBy, bool cached = false)
         {
             Expression<Func<Item, bool>> selector = x => x.DocType == docType && x.Affiliate.Contains(affiliate);
+            if (!string.IsNullOrEmpty(search))
+                selector = PredicateBuilder.And(selector, x => x.Type.Contains(search) || x.Description.Contains(search) || x.Id.ToString().Contains(search));
+            if (string.IsNullOrEmpty(filterBy))
+                filterBy = docType == DocType.Purchase ? "PurchaseDate" : docType == DocType.Sold ? "SoldDate" : filterBy;
+            var fromDate = from?.Date;
+            var toDate = to?.Date.AddDays(1);
+            if (from != null)
+                selector = filterBy == "LotDate" ? PredicateBuilder.And(selector, x => x.LotDate >= fromDate)
+                    : filterBy == "PurchaseDate" ? PredicateBuilder.And(selector, x => x.PurchaseDate >= fromDate)
+                    : filterBy == "SoldDate" ? PredicateBuilder.And(selector, x => x.SoldDate >= fromDate) : selector;
+            if (to != null)
+                selector = filterBy == "LotDate" ? PredicateBuilder.And(selector, x => x.LotDate < toDate)
+                    : filterBy == "PurchaseDate" ? PredicateBuilder.And(selector, x => x.PurchaseDate < toDate)
+                    : filterBy == "SoldDate" ? PredicateBuilder.And(selector, x => x.SoldDate < toDate) : selector;
             var queryable = _itemRepository.Table.Where(selector);
 
 
