@@ -130,6 +130,24 @@ namespace Dravafen.Tests
         }
 
         [Fact]
+        public void CartsOfAUserTitleTrackSearchesAndATitleStatusWithoutTracks()
+        {
+            var items = Resolve<IItemService>();
+            var item = items.AddItem(NewItem("Fiat", 1000)).Entity;
+            items.AddToCart(new ShoppingCart { ItemId = item.Id, Token = "cart-2", Price = 1000, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
+            items.AddToCart(new ShoppingCart { ItemId = item.Id, Token = "cart-3", Price = 1000, CreatedOn = DateTime.Now });
+            Assert.Equal("cart-2", items.GetCartItems(item.CreatedBy, CartItemStatus.Pending, null).Single().Token);
+
+            Assert.Null(items.UpdateItemTitStatus(item.Id).Entity.TitStatus);
+            foreach (var location in new[] { "DMV", "Bank" })
+            {
+                items.AddTitleStatusTrack(new ItemTitleStatusTrack { ItemId = item.Id, Status = "Sent", Location = location, GivenById = item.CreatedBy, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
+            }
+            Assert.Equal("DMV", items.GetTitleStatusTrackList(item.Id, "dmv", null, 0, 10, true).Set.Single().Location);
+            Assert.Equal("Bank", items.GetTitleStatusTrackList(item.Id, "bank", null, 0, 10, true).Set.Single().Location);
+        }
+
+        [Fact]
         public void SqlRunsOnTheRepositorysDatabaseAndComesBackAsATable()
         {
             var table = Resolve<IRepository<Item>>().Context.Database.RunSql("SELECT Name FROM AspNetRoles ORDER BY Name");

@@ -46,7 +46,7 @@ namespace Dravafen.Automotive.Frame.Auto
         {
             var predicate = (Expression<Func<ItemTitleStatusTrack, bool>>)(x => x.ItemId == itemId);
             var q = _titleStatusTrackRepository.Table.Include(x => x.GivenBy).Include(x => x.CreatedByUser).Include(x => x.LastEditByUser);
-            var key = string.Format("app.titlestatustrack.byitemid-{0}", itemId);
+            var key = string.Format("app.titlestatustrack.byitemid-{0}-{1}", itemId, search);
 
             if (!string.IsNullOrEmpty(search))
                 predicate = predicate.And(x => string.IsNullOrEmpty(search)
@@ -130,7 +130,7 @@ namespace Dravafen.Automotive.Frame.Auto
                 .FirstOrDefault();
 
             var item = GetItem(itemId, false).Entity;
-            item.TitStatus = lastItemTitleStatusTrack.Status;
+            item.TitStatus = lastItemTitleStatusTrack?.Status;
             item.TitStatusLastEditBy = currentUser.GetIdValue<long>();
             item.TitStatusLastEditOn = DateTime.Now;
 
@@ -144,6 +144,7 @@ namespace Dravafen.Automotive.Frame.Auto
         public IEnumerable<ShoppingCart> GetCartItems(long userId, CartItemStatus status, Action<Orderable<ShoppingCart>> orderable, bool cached = false)
         {
             var pred = PredicateBuilder.True<ShoppingCart>();
+            pred = pred.And(x => x.CreatedBy == userId && x.Status == status);
 
             var itemsQuery =
                 _cartRepository.Table.Include(x => x.Item).Include(x => x.CreatedByUser).Include(x => x.LastEditByUser);
