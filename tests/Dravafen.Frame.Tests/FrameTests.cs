@@ -247,6 +247,25 @@ namespace Dravafen.Tests
             Assert.True(manager.IsInBlackList((Dravafen.Common.Security.IUser)user));
         }
 
+        [Fact]
+        public void UsersAreFoundByClaimValueAndBannedEntriesAreSearched()
+        {
+            var manager = ApplicationUserManager.Create(null, null);
+            foreach (var region in new[] { "north", "south" })
+            {
+                var user = new ApplicationUser { UserName = region, Email = region + "@dealer.test", IsActive = true, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now };
+                manager.Create(user, "secret");
+                manager.AddClaim(user.Id, new System.Security.Claims.Claim("region", region));
+            }
+            Assert.Equal("south", manager.FindByClame("region", "south").Entity.UserName);
+
+            manager.AddBlackListedUser(new UserBlackList { Ip = "10.0.0.7", Active = true });
+            manager.AddBlackListedUser(new UserBlackList { Email = "spam@dealer.test", Active = true });
+            var banned = manager.GetBannedUsers("spam", 0, 10, null, true);
+            Assert.True(banned.Success);
+            Assert.Equal("spam@dealer.test", banned.Set.Single().Email);
+        }
+
         private static OAuthGrantResourceOwnerCredentialsContext Grant(string userName, string password)
         {
             var context = new OAuthGrantResourceOwnerCredentialsContext(new OwinContext(), new OAuthAuthorizationServerOptions(), null, userName, password, new string[0]);

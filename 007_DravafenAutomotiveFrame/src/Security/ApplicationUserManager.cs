@@ -167,7 +167,7 @@ namespace Dravafen.Automotive.Frame.Security
         public EntityResult<ApplicationUser> FindByClame(string clameKey, string clameValue, bool cached = false)
         {
             var query = Users.Include(x => x.Claims);
-            Expression<Func<ApplicationUser, bool>> predicate = u => u.Claims.Any(c => c.ClaimType == clameKey);
+            Expression<Func<ApplicationUser, bool>> predicate = u => u.Claims.Any(c => c.ClaimType == clameKey && c.ClaimValue == clameValue);
             return
                 EntityResult<ApplicationUser>.FromEntity(
                     cached
@@ -343,7 +343,7 @@ namespace Dravafen.Automotive.Frame.Security
             ApplicationRole curRole = repositoryUserRole.Table.FirstOrDefault(x => x.Id == role.Id);
             repositoryUserRole.Insert(role);
             publisher.EntityInserted(role);
-            return EntityResult<ApplicationRole>.Succeeded(curRole);
+            return EntityResult<ApplicationRole>.Succeeded(role);
         }
 
         public EntityResult<ApplicationRole> UpdateRole(ApplicationUserManager manager, ApplicationRole role)
@@ -459,7 +459,7 @@ namespace Dravafen.Automotive.Frame.Security
                     predicate = predicate.And(
                         x =>
                                 x.Id.ToString().Contains(search) || x.UserId.ToString().Contains(search) ||
-                                x.Email.ToString().Contains(search) || x.Id.ToString().Contains(search));
+                                (x.Email != null && x.Email.ToString().Contains(search)) || x.Id.ToString().Contains(search));
                 }
 
                 var queryDo = query.Where(predicate);
