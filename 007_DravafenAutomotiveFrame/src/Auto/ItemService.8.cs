@@ -35,7 +35,7 @@ namespace Dravafen.Automotive.Frame.Auto
                     selector = selector.And(x =>
                                 x.Id.ToString().Contains(search.ToLower()) ||
                                 x.Vin.ToLower().Contains(search.ToLower()) ||
-                                x.Make.ToLower().Contains(search) ||
+                                x.Make.ToLower().Contains(search.ToLower()) ||
                                 x.Model.ToLower().Contains(search.ToLower()) ||
                                 (x.PurchasedFrom != null && x.PurchasedFrom.Name.ToLower().Contains(search.ToLower())) ||
                                 (x.SoldTo != null && x.SoldTo.Name.ToLower().Contains(search.ToLower())) ||

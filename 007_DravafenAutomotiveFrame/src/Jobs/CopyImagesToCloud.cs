@@ -57,6 +57,7 @@ namespace Dravafen.Automotive.Frame.Jobs
             catch
             {
                 _ftp.Disconnect();
+                _context.Dispose();
                 throw;
             }
 
@@ -64,9 +65,16 @@ namespace Dravafen.Automotive.Frame.Jobs
             // logging anything.
             if (_ftp.IsConnected)
             {
-                Sync();
-                _webClient.Dispose();
-                _ftp.Disconnect();
+                try
+                {
+                    Sync();
+                }
+                finally
+                {
+                    _webClient.Dispose();
+                    _ftp.Disconnect();
+                    _context.Dispose();
+                }
                 _logger.Info("________________________________________________________!");
                 _logger.Info("COMPLETED!");
             }
@@ -204,10 +212,11 @@ namespace Dravafen.Automotive.Frame.Jobs
                 {
                 
                     stream.WriteTo(stremm);
-                    // Success is judged by the file being visible on the server after the write.
-                    response = _ftp.FileExists(targetFileName);
 
                 }
+                // Success is judged by the file being visible on the server once the write has
+                // closed.
+                response = _ftp.FileExists(targetFileName);
             }
 
             if (response)

@@ -17,7 +17,8 @@ namespace Dravafen.Automotive.Frame.Web.Mvc
 
         public static bool IsResticted(this HttpRequestBase request)
         {
-            return request.RequestContext.HttpContext.User.Identity.Name == "jsample";
+            var user = request.RequestContext.HttpContext.User;
+            return user != null && user.Identity.Name == "jsample";
         }
 
         public static string GetTitle(this HttpRequestBase request)
