@@ -104,6 +104,50 @@ namespace Dravafen.Tests
         }
 
         [Fact]
+        public void ItemListsKeepDocTypeDatesStatusKeywordsAndTheCallersOrder()
+        {
+            var items = Resolve<IItemService>();
+            var audi = NewItem("Audi", 5000);
+            audi.Affiliate = "lists.test"; audi.PurchaseDate = DateTime.Today.AddDays(-10); audi.DisplayInCarList = true; audi.Rebuildable = false;
+            items.AddItem(audi);
+            var bmw = items.AddItem(NewItem("Bmw", 6000)).Entity;
+            bmw.Affiliate = "lists.test";
+            items.UpdateItem(bmw);
+            var sold = NewItem("Citroen", 4000);
+            sold.Affiliate = "lists.test"; sold.DocType = DocType.Sold;
+            items.AddItem(sold);
+            var byMake = Dravafen.Common.Collections.Orderable<Item>.CreateHandler("Make", Dravafen.Common.Collections.SortDirection.Descending);
+            Func<string, DateTime?, bool, int[]> list = (search, from, cached) =>
+                items.GetItems("lists.test", DocType.Published, search, from, null, null, null, null, 0, 10, byMake, cached).Set.Select(x => x.Id).ToArray();
+
+            Assert.Equal(new[] { bmw.Id, audi.Id }, list(null, null, false));
+            Assert.Equal(new[] { bmw.Id }, list(null, DateTime.Today, false));
+            Assert.Equal(new[] { audi.Id }, list("damaged", null, false));
+            Assert.Equal(new[] { audi.Id }, list("published", null, true));
+            Assert.Equal(new[] { bmw.Id, audi.Id }, items.GetItems("lists.test", DocType.Published, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, 10, byMake).Set.Select(x => x.Id));
+            Assert.Equal(1, items.GetStatisticData("lists.test", DocType.Published, null, DateTime.Today, null, null).TotalCount);
+            Assert.Equal(1, items.GetStatisticData("lists.test", DocType.Published, "audi", null, null, null).TotalCount);
+        }
+
+        [Fact]
+        public void CartsOfAUserTitleTrackSearchesAndATitleStatusWithoutTracks()
+        {
+            var items = Resolve<IItemService>();
+            var item = items.AddItem(NewItem("Fiat", 1000)).Entity;
+            items.AddToCart(new ShoppingCart { ItemId = item.Id, Token = "cart-2", Price = 1000, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
+            items.AddToCart(new ShoppingCart { ItemId = item.Id, Token = "cart-3", Price = 1000, CreatedOn = DateTime.Now });
+            Assert.Equal("cart-2", items.GetCartItems(item.CreatedBy, CartItemStatus.Pending, null).Single().Token);
+
+            Assert.Null(items.UpdateItemTitStatus(item.Id).Entity.TitStatus);
+            foreach (var location in new[] { "DMV", "Bank" })
+            {
+                items.AddTitleStatusTrack(new ItemTitleStatusTrack { ItemId = item.Id, Status = "Sent", Location = location, GivenById = item.CreatedBy, CreatedBy = item.CreatedBy, CreatedOn = DateTime.Now });
+            }
+            Assert.Equal("DMV", items.GetTitleStatusTrackList(item.Id, "dmv", null, 0, 10, true).Set.Single().Location);
+            Assert.Equal("Bank", items.GetTitleStatusTrackList(item.Id, "bank", null, 0, 10, true).Set.Single().Location);
+        }
+
+        [Fact]
         public void SqlRunsOnTheRepositorysDatabaseAndComesBackAsATable()
         {
             var table = Resolve<IRepository<Item>>().Context.Database.RunSql("SELECT Name FROM AspNetRoles ORDER BY Name");
@@ -201,6 +245,25 @@ namespace Dravafen.Tests
 
             manager.AddBlackListedUser(new UserBlackList { Email = "buyer@dealer.test", Active = true });
             Assert.True(manager.IsInBlackList((Dravafen.Common.Security.IUser)user));
+        }
+
+        [Fact]
+        public void UsersAreFoundByClaimValueAndBannedEntriesAreSearched()
+        {
+            var manager = ApplicationUserManager.Create(null, null);
+            foreach (var region in new[] { "north", "south" })
+            {
+                var user = new ApplicationUser { UserName = region, Email = region + "@dealer.test", IsActive = true, CreatedOn = DateTime.Now, LastActivityDate = DateTime.Now };
+                manager.Create(user, "secret");
+                manager.AddClaim(user.Id, new System.Security.Claims.Claim("region", region));
+            }
+            Assert.Equal("south", manager.FindByClame("region", "south").Entity.UserName);
+
+            manager.AddBlackListedUser(new UserBlackList { Ip = "10.0.0.7", Active = true });
+            manager.AddBlackListedUser(new UserBlackList { Email = "spam@dealer.test", Active = true });
+            var banned = manager.GetBannedUsers("spam", 0, 10, null, true);
+            Assert.True(banned.Success);
+            Assert.Equal("spam@dealer.test", banned.Set.Single().Email);
         }
 
         private static OAuthGrantResourceOwnerCredentialsContext Grant(string userName, string password)
