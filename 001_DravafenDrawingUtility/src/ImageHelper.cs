@@ -53,7 +53,7 @@ namespace Dravafen.Drawing.Utility
         /// <summary>
         /// Resize the image to the specified width and height.
         /// </summary>
-        /// <param name="imgToResize">The image to resize; it is disposed once saved.</param>
+        /// <param name="imgToResize">The image to resize.</param>
         /// <param name="saveAs">The file name, and path, to save the image as.</param>
         /// <param name="size">The size the image should be when it is resized.</param>
         /// <param name="quality">The quality of the resulting image, valid values are: 0-100.</param>
@@ -76,12 +76,11 @@ namespace Dravafen.Drawing.Utility
             using (Bitmap resizedImage = new Bitmap(imgToResize, size.Width, size.Height))
             {
                 resizedImage.Save(saveAs, jpegCodec, encoderParams);
-                imgToResize.Dispose();
             }
         }
 
         /// <summary>
-        /// Writes the image to the stream as a JPEG of the given size and quality (0-100), then disposes the image.
+        /// Writes the image to the stream as a JPEG of the given size and quality (0-100).
         /// </summary>
         public static void WriteToStream(SD.Image imgToResize, Stream outputStream, Size size, int quality)
         {
@@ -102,7 +101,6 @@ namespace Dravafen.Drawing.Utility
             using (Bitmap resizedImage = new Bitmap(imgToResize, size.Width, size.Height))
             {
                 resizedImage.Save(outputStream, jpegCodec, encoderParams);
-                imgToResize.Dispose();
             }
         }
 

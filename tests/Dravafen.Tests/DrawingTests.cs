@@ -31,7 +31,9 @@ namespace Dravafen.Tests
         public void WritesAJpegOfTheGivenSizeToAStreamAndAFile()
         {
             var stream = new MemoryStream();
-            ImageHelper.WriteToStream(Picture(64, 48), stream, new Size(32, 24), 80);
+            var picture = Picture(64, 48);
+            ImageHelper.WriteToStream(picture, stream, new Size(32, 24), 80);
+            Assert.Equal(64, picture.Width);
             stream.Position = 0;
             using (var image = Image.FromStream(stream))
             {
