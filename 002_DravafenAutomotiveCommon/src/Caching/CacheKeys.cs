@@ -72,8 +72,8 @@ namespace Dravafen.Automotive.Common.Caching
 
         public const string PartnersPattern = "app.partners.";
         public const string PartnerList = "app.partners.all";
-        public const string PartnersById = "app.partner.byid-{0}";
-        public const string PartnersByName = "app.partner.byname-{0}";
+        public const string PartnersById = "app.partners.byid-{0}";
+        public const string PartnersByName = "app.partners.byname-{0}";
 
         public const string StateProvincePattern = "app.stateprovince.";
         public const string StateProvinces = "app.stateprovince.all";

@@ -62,7 +62,7 @@ namespace Dravafen.Automotive.Frame.Common
             if (!cached)
                 return _partnerRepository.Get(x => x.Id == id);
 
-            return _partnerRepository.Table.Where(x => x.Id == id).CachedOne(string.Format("app.partner.byid-{0}", id));
+            return _partnerRepository.Table.Where(x => x.Id == id).CachedOne(string.Format("app.partners.byid-{0}", id));
         }
 
         public Partner GetPartner(string name, bool cached = false)
@@ -70,7 +70,7 @@ namespace Dravafen.Automotive.Frame.Common
             if (!cached)
                 return _partnerRepository.Get(x => x.Name == name);
 
-            return _partnerRepository.Table.Where(x => x.Name == name).CachedOne(string.Format("app.partner.byname-{0}", name));
+            return _partnerRepository.Table.Where(x => x.Name == name).CachedOne(string.Format("app.partners.byname-{0}", name));
         }
 
         public EntityPagedResult<Partner> GetPartnersPaged(string search, int skip, int take, Action<Orderable<Partner>> orderer, bool cached = false)
