@@ -7,9 +7,13 @@ namespace Dravafen.Automotive.Common.Domain.Auto
     [Flags]
     public enum ItemFlags
     {
+        [EnumMember]
         None = 0,
+        [EnumMember]
         Marked = 1,
+        [EnumMember]
         Checked = 2,
+        [EnumMember]
         Colored = 4
     }
 }
