@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using Dravafen.Automotive.Common.Caching;
 using Dravafen.Automotive.Common.Configuration;
 using Dravafen.Automotive.Common.Data;
 using Dravafen.Automotive.Common.Domain.Auto;
 using Dravafen.Automotive.Common.Domain.Auto.Configuration;
 using Dravafen.Automotive.Common.Domain.Common;
+using Dravafen.Automotive.Common.Domain.Finance;
+using Dravafen.Automotive.Common.Domain.Security;
 using Dravafen.Automotive.Common.ViewModels;
 using Dravafen.Automotive.Common.ViewModels.Auto;
 using Dravafen.Automotive.Common.ViewModels.Common;
@@ -85,6 +90,8 @@ namespace Dravafen.Tests
             item.Issues.Add(new ItemIssue { IssueName = "Brakes" });
             item.Payments.Add(new ItemPayment { PaymentAmount = 1000, PaymentTypeId = 1, PaymentMethodId = 1 });
             item.TitleStatus = new ItemTitleStatus { Name = "Sale Ready" };
+            item.CreatedByUser = new ApplicationUser { UserName = "admin" };
+            item.LastEditByUser = new ApplicationUser { UserName = "clerk" };
             return item;
         }
 
@@ -94,6 +101,9 @@ namespace Dravafen.Tests
             var settings = new ItemSettings();
             var all = ItemWithAggregates().ToModel(settings);
             Assert.Equal(3000, all.PurchaseCost);
+            Assert.Equal(3120, all.PurchaseCostIncExpenses);
+            Assert.Equal("admin", all.CreatedByUser);
+            Assert.Equal("clerk", all.LastEditByUser);
             Assert.Equal("/lg1.jpg", all.ImageLg);
             Assert.Equal("/sm.jpg", all.ImageSm);
             Assert.Single(all.Options);
@@ -110,13 +120,30 @@ namespace Dravafen.Tests
             Assert.Null(minimal.Options);
             Assert.Null(minimal.ExpenseList);
             Assert.Null(minimal.Payments);
-            Assert.Equal(3120, minimal.PurchaseCostIncExpenses);
+            Assert.Null(minimal.PurchaseCost);
+            Assert.Null(minimal.PurchaseCostIncExpenses);
 
             var forTheSite = ItemWithAggregates().ToModel(settings, ItemRetrievalOptions.Default);
             Assert.Equal(3, forTheSite.MediaList.Count());
             Assert.Single(forTheSite.Options);
             Assert.Null(forTheSite.ExpenseList);
             Assert.Null(forTheSite.Issues);
+        }
+
+        [Fact]
+        public void EnumsPassTheDataContractSerializerAndPartnerKeysShareTheirPattern()
+        {
+            foreach (var value in new object[] { PaymentMethod.Cash, ItemFlags.Marked | ItemFlags.Colored })
+            {
+                var serializer = new DataContractSerializer(value.GetType());
+                var stream = new MemoryStream();
+                serializer.WriteObject(stream, value);
+                stream.Position = 0;
+                Assert.Equal(value, serializer.ReadObject(stream));
+            }
+
+            Assert.StartsWith(CacheKeys.PartnersPattern, CacheKeys.PartnersById);
+            Assert.StartsWith(CacheKeys.PartnersPattern, CacheKeys.PartnersByName);
         }
 
         [Fact]

@@ -578,9 +578,7 @@ namespace Dravafen.Automotive.Common.ViewModels
 
 						        PurchasedFromId = entity.PurchasedFromId,
 						        PurchaseDate = entity.PurchaseDate,
-						        PurchaseCost = entity.PurchaseCost,
 
-						        PurchaseCostIncExpenses = entity.PurchaseCost + entity.Expenses,
 						        RetailCost = entity.RetailCost,
 						        SoldCost = entity.SoldCost,
 						        SuggestedPrice = entity.SuggestedPrice,
@@ -720,12 +718,13 @@ namespace Dravafen.Automotive.Common.ViewModels
 
 			if (entity.LastEditByUser != null)
 			{
-				model.CreatedByUser = entity.LastEditByUser.UserName;
+				model.LastEditByUser = entity.LastEditByUser.UserName;
 			}
 
 			if (options.Has(ItemRetrievalOptions.IncludePurchaseCost))
 			{
 				model.PurchaseCost = entity.PurchaseCost;
+				model.PurchaseCostIncExpenses = entity.PurchaseCost + entity.Expenses;
 			}
 			if (entity.TitleStatus != null)
 			{
@@ -812,7 +811,7 @@ namespace Dravafen.Automotive.Common.ViewModels
 			if (!string.IsNullOrEmpty(entity.CommentForClient))
 			{
 				model.CommentForClient = entity.CommentForClient
-					.Replace("<red>", "<span=\"color-red\">")
+					.Replace("<red>", "<span class=\"color-red\">")
 					.Replace("</red>", "</span>");
 			}
 

@@ -271,6 +271,8 @@ namespace Dravafen.Automotive.Common.ViewModels.Auto
 
         public long? LastEditBy { get; set; }
 
+        public string LastEditByUser { get; set; }
+
         public DateTime? LastEditOn { get; set; }
 
         public IEnumerable<MediaModel> MediaList { get; set; }
