@@ -87,6 +87,8 @@ namespace Dravafen.Data {
             // Only Closed and Broken trigger Open. A connection that is open or busy is left as it
             // is, so repeated calls add nothing.
             if ((_dbConnection.State == ConnectionState.Closed) || (_dbConnection.State == ConnectionState.Broken)) {
+                // A broken connection must be closed before it can be opened again.
+                if (_dbConnection.State == ConnectionState.Broken) _dbConnection.Close();
                 _dbConnection.Open();
             }
         }
@@ -119,7 +121,8 @@ namespace Dravafen.Data {
 
         public void LoadToTable(string commandText, DataTable dataTable) {
             // The command is disposed after loading ends, and by then the reader has been fully
-            // consumed.
+            // consumed. The command runs on the held connection, so that is opened first.
+            Prepare();
             using (var command = _dbConnection.CreateCommand()) {
                 command.CommandText = commandText;
                 LoadToTable(command, dataTable);
@@ -258,7 +261,7 @@ namespace Dravafen.Data {
             // returned reader.
             using (var command = _dbConnection.CreateCommand()) {
                 command.CommandText = commandText;
-                return command.ExecuteReader();
+                return command.ExecuteReader(commandBehavior);
             }
         }
 
