@@ -133,7 +133,7 @@ namespace Dravafen.Data.Utility
                         NormalizeParameters(odbccmd.Parameters);
                         sb.AppendFormat("execute {0} ", command.CommandText);
                         var items = command.Parameters.Cast<IDbDataParameter>();
-                        sb.Append(String.Join("?,", items));
+                        sb.Append(String.Join(",", items.Select(x => "?")));
 
                         command.CommandText = sb.ToString();
                         break;
@@ -174,7 +174,7 @@ namespace Dravafen.Data.Utility
             for (int i = 0; i < props.Count; i++)
             {
                 PropertyDescriptor prop = props[i];
-                table.Columns.Add(prop.Name, prop.PropertyType);
+                table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
             }
             object[] values = new object[props.Count];
             foreach (T item in data)
