@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Dravafen.Common.Collections;
+using Dravafen.Common.Collections.Linq;
 using Dravafen.Common.Domain;
 using Dravafen.Common.Utility;
 using Dravafen.Data.Entity;
@@ -40,7 +41,9 @@ namespace Dravafen.Data {
         public override bool Update(T entity) {
             // The first stored entity equal to the argument receives the argument's values through
             // CopyValuesTo. The stored instance itself stays in the list.
+            // An entity with no equal stored one updates nothing and reports false.
             var old = _innerList.FirstOrDefault(entity.Equals);
+            if (old == null) return false;
             entity.CopyValuesTo(old);
             return true;
         }
@@ -71,12 +74,12 @@ namespace Dravafen.Data {
         }
 
         public override IQueryable<T> Fetch(Expression<Func<T, bool>> predicate, Action<Orderable<T>> order) {
-            return _innerList.Where(predicate.Compile()).AsQueryable();
+            return _innerList.Where(predicate.Compile()).Ordered(order);
         }
 
         public override IQueryable<T> Fetch(Expression<Func<T, bool>> predicate, Action<Orderable<T>> order, int skip,
                                             int count) {
-            return _innerList.Where(predicate.Compile()).AsQueryable();
+            return _innerList.Where(predicate.Compile()).Ordered(order).Skip(skip).Take(count);
         }
 
         #endregion
