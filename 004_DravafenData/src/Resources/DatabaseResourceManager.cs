@@ -44,6 +44,9 @@ namespace Dravafen.Data.Resources
             var rs = (DatabaseResourceSet)ResourceSets[culture.Name];
             if (rs == null)
             {
+                // Only the reader's own culture has a set; another culture falls back to its parents.
+                if (!culture.Equals(_reader.Culture))
+                    return tryParents && !culture.Equals(CultureInfo.InvariantCulture) ? InternalGetResourceSet(culture.Parent, createIfNotExists, true) : null;
                 rs = new DatabaseResourceSet(_reader);
                 ResourceSets.Add(culture.Name, rs);
             }

@@ -50,6 +50,14 @@ namespace Dravafen.Data.Resources
         #region public members
 
         /// <summary>
+        /// The culture of the resources this reader reads.
+        /// </summary>
+        public CultureInfo Culture
+        {
+            get { return _culture; }
+        }
+
+        /// <summary>
         /// Closes the resource reader.
         /// </summary>
         public void Close()
