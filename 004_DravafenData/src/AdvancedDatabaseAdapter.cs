@@ -326,7 +326,7 @@ namespace Dravafen.Data {
         /// The base implementation returns null. Commands, the Connection setter, the Transaction
         /// setter and Dispose all treat null as having no extra commands.
         /// </summary>
-        protected IEnumerable<DbCommand> CreateCommands() {
+        protected virtual IEnumerable<DbCommand> CreateCommands() {
             return null;
         }
 
@@ -380,8 +380,10 @@ namespace Dravafen.Data {
         protected override void Dispose(bool disposing) {
             // Adapter and Commands are read through their getters, which create them if they were
             // never used and then dispose them. The connection is not disposed, because it belongs
-            // to the Database.
+            // to the Database. On the finalizer thread (disposing false) managed objects are left
+            // alone.
             base.Dispose(disposing);
+            if (!disposing) return;
 
             if (Adapter != null) Adapter.Dispose();
             if (Transaction != null) Transaction.Dispose();

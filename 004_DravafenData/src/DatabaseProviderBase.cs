@@ -92,13 +92,14 @@ namespace Dravafen.Data {
         }
 
         public void Dispose() {
+            if (_connections == null) return;
             foreach (var connection in _connections.Values) {
                 connection.Dispose();
             }
 
             _connections.Clear();
-            // After Dispose the dictionary is null, so any later call that uses it throws
-            // NullReferenceException.
+            // After Dispose the dictionary is null, so any later call that uses it, other than
+            // Dispose itself, throws NullReferenceException.
             _connections = null;
             DefaultConnectionInitialized = false;
             GC.SuppressFinalize(this);
