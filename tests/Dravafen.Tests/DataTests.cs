@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
+using Dravafen.Common.Collections;
 using Dravafen.Common.Data;
 using Dravafen.Common.Domain;
 using Dravafen.Common.ErrorHandling;
@@ -65,6 +66,23 @@ namespace Dravafen.Tests
                 Assert.Equal(new[] { "Id", "Name" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
                 Assert.Equal(2, table.DefaultView.Count);
 
+                Execute(db, "CREATE OR REPLACE PROCEDURE car_add(IN `@id` INT, IN `@name` VARCHAR(50)) INSERT INTO car_read (Id, Name) VALUES (`@id`, `@name`)");
+                using (var command = db.CreateCommand())
+                {
+                    command.CommandText = "car_add";
+                    DatabaseHelper.DeriveParameters(command);
+                    Assert.Equal("execute car_add ?,?", command.CommandText);
+                }
+
+                db.CloseConnection();
+                db.LoadToTable("SELECT Id FROM car_read", table);
+                Assert.Equal(2, table.Rows.Count);
+                using (var reader = db.ExecuteReader("SELECT Name FROM car_read ORDER BY Id", CommandBehavior.SingleRow))
+                {
+                    Assert.True(reader.Read());
+                    Assert.False(reader.Read());
+                }
+
                 db.CloseConnection();
                 db.Prepare();
                 Assert.Equal(ConnectionState.Open, db.DbConnection.State);
@@ -95,6 +113,33 @@ namespace Dravafen.Tests
                 var count = db.CreateCommand();
                 count.CommandText = "SELECT COUNT(*) FROM car_adapter";
                 Assert.Equal(3L, Convert.ToInt64(count.ExecuteScalar()));
+            }
+        }
+
+        private class AdapterWithExtraCommand : AdvancedDatabaseAdapter
+        {
+            private readonly DbCommand _extra;
+
+            public AdapterWithExtraCommand(Database database) : base(database)
+            {
+                _extra = database.CreateCommand();
+            }
+
+            protected override IEnumerable<DbCommand> CreateCommands()
+            {
+                return new[] { _extra };
+            }
+        }
+
+        [Fact]
+        public void ExtraCommandsOfASubclassJoinTheTransaction()
+        {
+            using (var db = OpenWithCars("car_extra"))
+            using (var adapter = new AdapterWithExtraCommand(db))
+            {
+                var transaction = db.DbConnection.BeginTransaction();
+                adapter.Transaction = transaction;
+                Assert.Same(transaction, adapter.Commands.Single().Transaction);
             }
         }
 
@@ -130,6 +175,7 @@ namespace Dravafen.Tests
             public int Id { get; set; }
             public string Name { get; set; }
             public decimal Price { get; set; }
+            public int? Year { get; set; }
 
             public override bool Equals(object obj)
             {
@@ -146,7 +192,7 @@ namespace Dravafen.Tests
         [Fact]
         public void FiltersBecomeExpressionsOverTheProperties()
         {
-            var cars = new List<Car> { new Car { Id = 1, Name = "Volvo", Price = 9000 }, new Car { Id = 2, Name = "Saab", Price = 7000 }, new Car { Id = 3, Name = "Volga", Price = 3000 } };
+            var cars = new List<Car> { new Car { Id = 1, Name = "Volvo", Price = 9000 }, new Car { Id = 2, Name = "Saab", Price = 7000 }, new Car { Id = 3, Name = "Volga", Price = 3000, Year = 1975 } };
             var filters = new List<Filter>
             {
                 new Filter { PropertyName = "Name", Operator = FilterOperator.StartsWith, Value = "Vo" },
@@ -161,6 +207,7 @@ namespace Dravafen.Tests
             var table = cars.ToDataTable();
             Assert.Equal(3, table.Rows.Count);
             Assert.Equal(typeof(decimal), table.Columns["Price"].DataType);
+            Assert.Equal(1975, table.Rows[2]["Year"]);
         }
 
         [Fact]
@@ -194,13 +241,19 @@ namespace Dravafen.Tests
             Assert.False(repository.Delete(new Car { Id = 1 }));
             Assert.Equal(new[] { 2 }, repository.Fetch(c => true, null, 0, 10).Select(c => c.Id));
             Assert.Single(repository.Cast<Car>());
+
+            repository.Insert(new Car { Id = 3, Name = "Audi" });
+            repository.Insert(new Car { Id = 4, Name = "Lada" });
+            var byName = Orderable<Car>.CreateHandler("Name", SortDirection.Ascending);
+            Assert.Equal(new[] { 3, 4, 2 }, repository.Fetch(c => true, byName).Select(c => c.Id));
+            Assert.Equal(new[] { 4 }, repository.Fetch(c => true, byName, 1, 1).Select(c => c.Id));
         }
 
         private class StringTableReader : DatabaseResourceReader
         {
             private readonly Database _database;
 
-            public StringTableReader(Database database) : base(database, CultureInfo.InvariantCulture)
+            public StringTableReader(Database database, CultureInfo culture) : base(database, culture)
             {
                 _database = database;
             }
@@ -220,12 +273,18 @@ namespace Dravafen.Tests
             var db = new Database("System.Data.Odbc", ConnectionString);
             Execute(db, "CREATE OR REPLACE TABLE strings (Name VARCHAR(50), Value VARCHAR(200))");
             Execute(db, "INSERT INTO strings VALUES ('Greeting', 'Welcome to the dealer')");
-            using (var manager = new DatabaseResourceManager(new StringTableReader(db)))
+            using (var manager = new DatabaseResourceManager(new StringTableReader(db, CultureInfo.InvariantCulture)))
             {
                 Assert.Equal("Welcome to the dealer", manager.GetString("Greeting", CultureInfo.InvariantCulture));
                 Assert.Null(manager.GetString("Missing", CultureInfo.InvariantCulture));
             }
             Assert.Equal(ConnectionState.Closed, db.DbConnection.State);
+
+            using (var manager = new DatabaseResourceManager(new StringTableReader(db, new CultureInfo("de"))))
+            {
+                Assert.Equal("Welcome to the dealer", manager.GetString("Greeting", new CultureInfo("de-AT")));
+                Assert.Null(manager.GetString("Greeting", new CultureInfo("fr")));
+            }
         }
     }
 }
