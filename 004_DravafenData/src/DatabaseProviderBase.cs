@@ -48,9 +48,9 @@ namespace Dravafen.Data {
         }
 
         /// <summary>
-        /// On any failure the flag is reset and the exception rethrown. AddConnection throws for an
-        /// existing name, so a second call throws and leaves the flag false while the first default
-        /// connection is still registered.
+        /// On any failure the flag tells whether a default connection is registered, and the
+        /// exception is rethrown. AddConnection throws for an existing name, so a second call throws
+        /// and leaves the flag true while the first default connection is still registered.
         /// </summary>
         public virtual void InitializeDefaultConnection(string provider, string connectionString) {
             try {
@@ -58,7 +58,7 @@ namespace Dravafen.Data {
                 DefaultConnectionInitialized = true;
             }
             catch {
-                DefaultConnectionInitialized = false;
+                DefaultConnectionInitialized = GetDefaultConnection() != null;
                 throw;
             }
         }

@@ -158,7 +158,7 @@ namespace Dravafen.Tests
             Assert.Throws<InvalidOperationException>(() => provider.AddConnection("System.Data.Odbc", "Second", ConnectionString));
             Assert.Null(provider.GetConnection("second"));
             Assert.Throws<InvalidOperationException>(() => provider.InitializeDefaultConnection("System.Data.Odbc", ConnectionString));
-            Assert.False(provider.DefaultConnectionInitialized);
+            Assert.True(provider.DefaultConnectionInitialized);
             provider.RemoveConnection("Second");
             Assert.False(provider.IsInitialized("Second"));
             provider.Dispose();
