@@ -6,7 +6,7 @@
 # Files it makes go to $RUN_DIR (default /tmp/dravafen-run). Stop: ./start.sh stop
 set -e
 cd "$(dirname "$0")"
-APP="$PWD/003_DravafenAutomotiveWebClient/src"
+APP="$PWD/src/Dravafen.Automotive.WebClient"
 RUN_DIR="${RUN_DIR:-/tmp/dravafen-run}"
 if [ "$1" = "stop" ]; then
     # Ends only the processes that this command started, by the ids it kept.

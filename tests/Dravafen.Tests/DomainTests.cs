@@ -21,7 +21,7 @@ using Xunit;
 namespace Dravafen.Tests
 {
     /// <summary>
-    /// The schema on MariaDB (through MySql.Data.Entity, App.config) and the mapping rules of 002.
+    /// The schema on MariaDB (through MySql.Data.Entity, App.config) and the mapping rules of Dravafen.Automotive.Common.
     /// </summary>
     public class DomainTests
     {
