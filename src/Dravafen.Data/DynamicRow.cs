@@ -27,9 +27,9 @@ namespace Dravafen.Data
 
         public object this[string propertyName] {
             get {
-                object obj;
-                TryGetMember(propertyName, out obj);
-                return obj;
+                object result;
+                TryGetMember(propertyName, out result);
+                return result;
             }
             set {
                 TrySetMember(propertyName, value);
