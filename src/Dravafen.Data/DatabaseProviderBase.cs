@@ -25,7 +25,7 @@ namespace Dravafen.Data {
         }
         #endregion
 
-        #region IDataProvider implementation
+        #region IDatabaseProvider implementation
         public abstract void SetDatabaseInitializer<T>(IDatabaseInitializer<T> initializer) where T : DbContext;
         public bool IsInitialized(string connectionName) {
             return _connections.ContainsKey(connectionName);
