@@ -187,9 +187,9 @@ namespace Dravafen.Drawing.Utility
         public static void DrawBoxTile(int cellSize, Color cellColor, Color alternateCellColor, Graphics gp, Rectangle fillRectangle)
         {
             using (var tile = CreateBoxTile(cellSize, cellColor, alternateCellColor))
-            using (var bitmap = new TextureBrush(tile))
+            using (var brush = new TextureBrush(tile))
             {
-                gp.FillRectangle(bitmap, fillRectangle);
+                gp.FillRectangle(brush, fillRectangle);
             }
         }
 

@@ -36,9 +36,9 @@ namespace Dravafen.Drawing.Utility
             var destWidth = (int)(sourceWidth * nPercent);
             var destHeight = (int)(sourceHeight * nPercent);
 
-            var b = new Bitmap(destWidth, destHeight);
+            var resized = new Bitmap(destWidth, destHeight);
 
-            using (Graphics g = Graphics.FromImage(b))
+            using (Graphics g = Graphics.FromImage(resized))
             {
                 g.InterpolationMode = interpolationMode;
 
@@ -47,7 +47,7 @@ namespace Dravafen.Drawing.Utility
                 g.Dispose();
             }
 
-            return b;
+            return resized;
         }
 
         /// <summary>
@@ -152,11 +152,11 @@ namespace Dravafen.Drawing.Utility
         /// <returns></returns>
         public static byte[] SaveImageThumb(SD.Image image, string saveAs, Size size, ImageFormat format = null)
         {
-            using (var flip = image.GetThumbnailImage(size.Width, size.Height, () => false, IntPtr.Zero))
+            using (var thumbnail = image.GetThumbnailImage(size.Width, size.Height, () => false, IntPtr.Zero))
             {
                 using (var memory = new MemoryStream())
                 {
-                    flip.Save(memory, format ?? ImageFormat.Jpeg);
+                    thumbnail.Save(memory, format ?? ImageFormat.Jpeg);
 
                     var bytes = new byte[memory.Length];
 
