@@ -6,7 +6,7 @@ namespace Dravafen.Web.Mvc.Captcha
 {
     public static class CaptchaExtensions
     {
-        public static CaptchaResult GetCaptcha(this Controller controller, CaptchaOptions c = null)
+        public static CaptchaResult GetCaptcha(this Controller controller, CaptchaOptions options = null)
         {
             string captchaCode = CaptchaOptions.GenerateRandomCode();
             HttpContext.Current.Session.Add(CaptchaOptions.CaptchaSessionKey, captchaCode);

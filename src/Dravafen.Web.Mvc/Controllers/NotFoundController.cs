@@ -15,8 +15,8 @@ namespace Dravafen.Web.Mvc.Controllers
         public void ExecuteNotFound(RequestContext requestContext)
         {
             var ctrl = new FakeController();
-            var c = new ControllerContext(requestContext, ctrl);
-            new NotFoundViewResult().ExecuteResult(c);
+            var controllerContext = new ControllerContext(requestContext, ctrl);
+            new NotFoundViewResult().ExecuteResult(controllerContext);
         }
 
         private class FakeController : Controller
