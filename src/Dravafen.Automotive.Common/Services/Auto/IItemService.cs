@@ -264,10 +264,10 @@ namespace Dravafen.Automotive.Common.Services.Auto
         EntityResult<Warranty> GetWarranty(string name, bool cached = false);
         EntitySetResult<Warranty> GetWarranties(string search, Action<Orderable<Warranty>> order, bool cached = false);
 
-        EntityResult<TitleBrand> AddTitleBrand(TitleBrand warranty);
-        EntityResult<TitleBrand> UpdateTitleBrand(TitleBrand warranty);
+        EntityResult<TitleBrand> AddTitleBrand(TitleBrand titleBrand);
+        EntityResult<TitleBrand> UpdateTitleBrand(TitleBrand titleBrand);
         EntityResult<TitleBrand> DeleteTitleBrand(long id);
-        EntityResult<TitleBrand> DeleteTitleBrand(TitleBrand warranty);
+        EntityResult<TitleBrand> DeleteTitleBrand(TitleBrand titleBrand);
         EntityResult<TitleBrand> GetTitleBrand(long id, bool cached = false);
         EntitySetResult<TitleBrand> GetTitleBrands(string search, Action<Orderable<TitleBrand>> order, bool cached = false);
 
@@ -286,10 +286,10 @@ namespace Dravafen.Automotive.Common.Services.Auto
             string search, Action<Orderable<ItemTitleStatusTrack>> order, int skip, int take,
             bool cached = false);
         ItemTitleStatusTrack GetTitleStatusTrack(long id, bool cached = false);
-        EntityResult<ItemTitleStatusTrack> AddTitleStatusTrack(ItemTitleStatusTrack trucking);
-        EntityResult<ItemTitleStatusTrack> UpdateTitleStatusTrack(ItemTitleStatusTrack trucking);
+        EntityResult<ItemTitleStatusTrack> AddTitleStatusTrack(ItemTitleStatusTrack track);
+        EntityResult<ItemTitleStatusTrack> UpdateTitleStatusTrack(ItemTitleStatusTrack track);
         EntityResult<ItemTitleStatusTrack> DeleteTitleStatusTrack(long id);
-        EntityResult<ItemTitleStatusTrack> DeleteTitleStatusTrack(ItemTitleStatusTrack trucking);
+        EntityResult<ItemTitleStatusTrack> DeleteTitleStatusTrack(ItemTitleStatusTrack track);
         #endregion
         #region Helpers
         Manufacturer AddMakeIfNotExists(string make);
