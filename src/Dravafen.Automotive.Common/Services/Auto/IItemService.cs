@@ -312,7 +312,7 @@ namespace Dravafen.Automotive.Common.Services.Auto
         EntityResult<InventoryPartSale> GetInventoryPartSale(long id, bool cached = false);
         EntityPagedResult<InventoryPartSale> GetInventoryPartSales(string search, Action<Orderable<InventoryPartSale>> orderer, int skip, int take, bool cached = false);
         #endregion
-        #region TitStat
+        #region Title status due
         EntityPagedResult<TitleStatusDue> GetTitleStatusDue(string search, Action<Orderable<TitleStatusDue>> orderer, int skip, int take, bool cached = false);
         EntityResult<TitleStatusDue> AddTitleStatusDue(TitleStatusDue entity);
         EntityResult<TitleStatusDue> UpdateTitleStatusDue(TitleStatusDue entity);
