@@ -102,8 +102,8 @@ namespace Dravafen.Automotive.Common.Caching
         public const string MediaByInitial = "app.media.byinitial-{0}";
         public const string MediaByName = "app.media.byName-{0}";
 
-        public const string GeneicAttributePattern = "project.genericattribute.";
-        public const string GeneicAttributeByKey = "project.genericattribute.{0}-{1}";
+        public const string GenericAttributePattern = "project.genericattribute.";
+        public const string GenericAttributeByKey = "project.genericattribute.{0}-{1}";
 
         public const string UserBlackListPatternKey = "project.ublack.";
         public const string UserBlackList = "project.ublack.all";
@@ -124,7 +124,7 @@ namespace Dravafen.Automotive.Common.Caching
         public const string InventoryForSalePattern = "app.inventoryforsale.";
         public const string InventoryForSales = "app.inventoryforsale.all";
         public const string InventoryForSaleById = "app.inventoryforsale.byid-{0}";
-        public const string InventoryForSaleyByName = "app.inventoryforsale.byname-{0}";
+        public const string InventoryForSaleByName = "app.inventoryforsale.byname-{0}";
 
         public const string TitleStatusDuePattern = "app.titlestatusdue.";
         public const string TitleStatusDue = "app.titlestatusdue.all";
