@@ -174,7 +174,7 @@ namespace Dravafen.Automotive.Common.ViewModels
 
 		public static Company ToEntity(this CompanyModel model)
 		{
-			return new Domain.Common.Company
+			return new Company
 				       {
 						   Description = model.Description,
 						   Id = model.Id,
