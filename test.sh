@@ -1,5 +1,5 @@
 #!/bin/bash
-# Builds every part and runs all tests. Starts MariaDB and creates the test database
+# Builds the solution and runs all tests. Starts MariaDB and creates the test databases
 # that the tests open (dravafen_test, dravafen_ef_test, dravafen_frame_test, dravafen_job_test;
 # user dravafen/dravafen) when they are not there, and starts the web application
 # (./start.sh) for the host tests; X tests run under xvfb-run.
