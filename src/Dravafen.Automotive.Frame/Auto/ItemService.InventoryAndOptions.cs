@@ -139,7 +139,7 @@ namespace Dravafen.Automotive.Frame.Auto
             var statsData = new ItemStatisticData();
 
 
-            Func<ItemStatisticData> getSatistic = () =>
+            Func<ItemStatisticData> getStatistic = () =>
             {
                 var groupedItems = queryable.GroupBy(x => new {x.DocType, x.Type, x.Make, x.Color, x.Year,x.DealStatus});
                 statsData.TotalCount = queryable.Count();
@@ -199,7 +199,7 @@ namespace Dravafen.Automotive.Frame.Auto
                 return statsData;
             };
 
-            return getSatistic();
+            return getStatistic();
         }
 
         public EntitySetResult<Item> GetItemsOfBestOffer(string affiliate, bool cached = false)

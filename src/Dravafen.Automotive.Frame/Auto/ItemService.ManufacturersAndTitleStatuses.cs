@@ -37,33 +37,33 @@ namespace Dravafen.Automotive.Frame.Auto
 
         public void ChangeItemOptions(Item item, IEnumerable<ItemOption> options)
         {
-            foreach (var role in item.Options.ToList())
+            foreach (var option in item.Options.ToList())
             {
-                var p = item.Options.FirstOrDefault(x => x.Id == role.Id);
-                item.Options.Remove(p);
+                var current = item.Options.FirstOrDefault(x => x.Id == option.Id);
+                item.Options.Remove(current);
             }
 
-            foreach (var role in options)
+            foreach (var option in options)
             {
-                var p = GetItemOption(role.Id).Entity;
-                item.Options.Add(p);
+                var stored = GetItemOption(option.Id).Entity;
+                item.Options.Add(stored);
             }
         }
 
         public void ChangeItemExpenses(Item item, IEnumerable<ItemExpense> expenses)
         {
-            foreach (var role in item.ExpenseList.ToList())
+            foreach (var expense in item.ExpenseList.ToList())
             {
-                var p = item.ExpenseList.FirstOrDefault(x => x.Id == role.Id);
-                if (p != null)
+                var current = item.ExpenseList.FirstOrDefault(x => x.Id == expense.Id);
+                if (current != null)
                 {
-                    item.ExpenseList.Remove(p);
+                    item.ExpenseList.Remove(current);
                 }
             }
 
-            foreach (var role in expenses)
+            foreach (var expense in expenses)
             {
-                item.ExpenseList.Add(role);
+                item.ExpenseList.Add(expense);
             }
         }
 
@@ -71,16 +71,16 @@ namespace Dravafen.Automotive.Frame.Auto
         {
             foreach (var issue in item.Issues.ToList())
             {
-                var p = item.Issues.FirstOrDefault(x => x.Id == issue.Id);
-                if (p != null)
+                var current = item.Issues.FirstOrDefault(x => x.Id == issue.Id);
+                if (current != null)
                 {
-                    item.Issues.Remove(p);
+                    item.Issues.Remove(current);
                 }
             }
 
-            foreach (var role in issues)
+            foreach (var issue in issues)
             {
-                item.Issues.Add(role);
+                item.Issues.Add(issue);
             }
 
             item.IssueCount = issues.Count();
@@ -90,18 +90,18 @@ namespace Dravafen.Automotive.Frame.Auto
 
         public void UpdateItemPayments(Item item, IEnumerable<ItemPayment> payments)
         {
-            foreach (var el in item.Payments.ToList())
+            foreach (var payment in item.Payments.ToList())
             {
-                var p = item.Payments.FirstOrDefault(x => x.Id == el.Id);
-                if (p != null)
+                var current = item.Payments.FirstOrDefault(x => x.Id == payment.Id);
+                if (current != null)
                 {
-                    item.Payments.Remove(p);
+                    item.Payments.Remove(current);
                 }
             }
 
-            foreach (var u in payments)
+            foreach (var payment in payments)
             {
-                item.Payments.Add(u);
+                item.Payments.Add(payment);
             }
         }
 
