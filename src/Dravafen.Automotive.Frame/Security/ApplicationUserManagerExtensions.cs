@@ -23,7 +23,7 @@ namespace Dravafen.Automotive.Frame.Security
         #region Methods (11) 
 
         /// <summary>
-        /// Geares the application users.
+        /// Gets the application users.
         /// </summary>
         /// <param name="manager">The manager.</param>
         /// <param name="search">The search.</param>
@@ -31,7 +31,7 @@ namespace Dravafen.Automotive.Frame.Security
         /// <param name="orderer">The orderer.</param>
         /// <param name="cached">if set to <c>true</c> [cached].</param>
         /// <returns></returns>
-        public static EntitySetResult<ApplicationUser> GeApplicationUsers(this ApplicationUserManager manager, string search,
+        public static EntitySetResult<ApplicationUser> GetApplicationUsers(this ApplicationUserManager manager, string search,
                                                                     System.Linq.Expressions.Expression<Func<ApplicationUser, bool>> predicate = null,
                                                                     Action<Orderable<ApplicationUser>> orderer = null,
                                                                     bool cached = false)
@@ -67,7 +67,7 @@ namespace Dravafen.Automotive.Frame.Security
         }
 
         /// <summary>
-        /// Geares the application users paged.
+        /// Gets the application users paged.
         /// </summary>
         /// <param name="manager">The manager.</param>
         /// <param name="search">The search.</param>
@@ -115,7 +115,7 @@ namespace Dravafen.Automotive.Frame.Security
 
 
         /// <summary>
-        /// Geares the application user roles.
+        /// Gets the application user roles.
         /// </summary>
         /// <param name="manager">The manager.</param>
         /// <param name="search">The search.</param>
@@ -124,7 +124,7 @@ namespace Dravafen.Automotive.Frame.Security
         /// <param name="orderer">The orderer.</param>
         /// <param name="cached">if set to <c>true</c> [cached].</param>
         /// <returns></returns>
-        public static EntityPagedResult<ApplicationRole> GeApplicationUserRoles(this ApplicationUserManager manager,
+        public static EntityPagedResult<ApplicationRole> GetApplicationUserRoles(this ApplicationUserManager manager,
                                                                     string search, int skip, int take, Action<Orderable<ApplicationRole>> orderer,
                                                                     bool cached = false)
         {
@@ -162,14 +162,14 @@ namespace Dravafen.Automotive.Frame.Security
 
 
         /// <summary>
-        /// Geares the application user roles.
+        /// Gets the application user roles.
         /// </summary>
         /// <param name="manager">The manager.</param>
         /// <param name="userId">The user identifier.</param>
         /// <param name="orderer">The orderer.</param>
         /// <param name="cached">if set to <c>true</c> [cached].</param>
         /// <returns></returns>
-        public static IEnumerable<ApplicationRole> GeApplicationUserRoles(this ApplicationUserManager manager, long userId,
+        public static IEnumerable<ApplicationRole> GetApplicationUserRoles(this ApplicationUserManager manager, long userId,
                                                                 Action<Orderable<ApplicationRole>> orderer, bool cached = false)
         {
             var repository = EngineContext.Current.Resolve<IRepository<ApplicationUserRole>>().Table.Include(x => x.Role).Where(x => x.UserId == userId).Select(x => x.Role);
