@@ -257,7 +257,7 @@ namespace Dravafen.Tests
                 manager.Create(user, "secret");
                 manager.AddClaim(user.Id, new System.Security.Claims.Claim("region", region));
             }
-            Assert.Equal("south", manager.FindByClame("region", "south").Entity.UserName);
+            Assert.Equal("south", manager.FindByClaim("region", "south").Entity.UserName);
 
             manager.AddBlackListedUser(new UserBlackList { Ip = "10.0.0.7", Active = true });
             manager.AddBlackListedUser(new UserBlackList { Email = "spam@dealer.test", Active = true });

@@ -164,14 +164,14 @@ namespace Dravafen.Automotive.Frame.Security
                 : query.FirstOrDefaultAsync(predicate).Result);
         }
 
-        public EntityResult<ApplicationUser> FindByClame(string clameKey, string clameValue, bool cached = false)
+        public EntityResult<ApplicationUser> FindByClaim(string claimType, string claimValue, bool cached = false)
         {
             var query = Users.Include(x => x.Claims);
-            Expression<Func<ApplicationUser, bool>> predicate = u => u.Claims.Any(c => c.ClaimType == clameKey && c.ClaimValue == clameValue);
+            Expression<Func<ApplicationUser, bool>> predicate = u => u.Claims.Any(c => c.ClaimType == claimType && c.ClaimValue == claimValue);
             return
                 EntityResult<ApplicationUser>.FromEntity(
                     cached
-                        ? query.Where(predicate).CachedOne($"project.user.byclaim-{clameKey}{clameValue}")
+                        ? query.Where(predicate).CachedOne($"project.user.byclaim-{claimType}{claimValue}")
                         : query.Where(predicate).FirstOrDefault());
         }
 
@@ -219,11 +219,11 @@ namespace Dravafen.Automotive.Frame.Security
             Action<Orderable<ApplicationRole>> orderer,
             bool cached = false)
         {
-            var _repositoryUserRole = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
+            var roleRepository = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
             try
             {
                 var predicate = PredicateBuilder.True<ApplicationRole>();
-                var query = _repositoryUserRole.Table;
+                var query = roleRepository.Table;
                 if (cached)
                 {
                     query = query.Cached("project.role.all").AsQueryable();
@@ -234,10 +234,10 @@ namespace Dravafen.Automotive.Frame.Security
                                                    x.Id.ToString().Contains(search));
                 }
 
-                var queryDo = query.Where(predicate);
-                int totalItemCount = queryDo.Count();
+                var filtered = query.Where(predicate);
+                int totalItemCount = filtered.Count();
 
-                return queryDo
+                return filtered
                     .Ordered(orderer)
                     .Paged(skip, take, totalItemCount)
                     .Succeeded();
@@ -245,10 +245,10 @@ namespace Dravafen.Automotive.Frame.Security
 
 
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
-                var failed = EntityPagedResult<ApplicationRole>.Failed(ee);
-                failed.AddError(ee.Message);
+                var failed = EntityPagedResult<ApplicationRole>.Failed(ex);
+                failed.AddError(ex.Message);
                 return failed;
             }
 
@@ -258,11 +258,11 @@ namespace Dravafen.Automotive.Frame.Security
             long userId,
             Action<Orderable<ApplicationRole>> orderer, bool cached = false)
         {
-            var _repositoryUserRole = EngineContext.Current.Resolve<IRepository<ApplicationUserRole>>();
+            var userRoleRepository = EngineContext.Current.Resolve<IRepository<ApplicationUserRole>>();
 
             try
             {
-                var result =  _repositoryUserRole.Table.Include(x=>x.Role)
+                var result =  userRoleRepository.Table.Include(x=>x.Role)
                     .Where(x => x.UserId == userId)
                     .Select(x => x.Role);
 
@@ -277,10 +277,10 @@ namespace Dravafen.Automotive.Frame.Security
 
 
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
 
-                return EntitySetResult<ApplicationRole>.Failed(ee);
+                return EntitySetResult<ApplicationRole>.Failed(ex);
             }
 
         }
@@ -293,8 +293,8 @@ namespace Dravafen.Automotive.Frame.Security
         /// <returns>ApplicationRole entity</returns>
         public EntityResult<ApplicationRole> FindRoleById(ApplicationUserManager manager, long id, bool cached = false)
         {
-            var _repositoryUserRole = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
-            IQueryable<ApplicationRole> query = _repositoryUserRole.Table;
+            var roleRepository = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
+            IQueryable<ApplicationRole> query = roleRepository.Table;
 
             Expression<Func<ApplicationRole, bool>> predicate = x => x.Id == id;
 
@@ -311,8 +311,8 @@ namespace Dravafen.Automotive.Frame.Security
         /// <returns>ApplicationRole entity</returns>
         public EntityResult<ApplicationRole> FindRoleBySysName(ApplicationUserManager manager, string systemName, bool cached = false)
         {
-            var _repositoryUserRole = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
-            IQueryable<ApplicationRole> query = _repositoryUserRole.Table;
+            var roleRepository = EngineContext.Current.Resolve<IRepository<ApplicationRole>>();
+            IQueryable<ApplicationRole> query = roleRepository.Table;
 
             Expression<Func<ApplicationRole, bool>> predicate = x => x.SystemName == systemName;
 
@@ -364,9 +364,9 @@ namespace Dravafen.Automotive.Frame.Security
             return _repositoryBlackList.Get(x => x.Id == entryId);
         }
 
-        public UserBlackList GetBlackListUser(Expression<Func<UserBlackList, bool>> expresson)
+        public UserBlackList GetBlackListUser(Expression<Func<UserBlackList, bool>> expression)
         {
-            return _repositoryBlackList.Get(expresson);
+            return _repositoryBlackList.Get(expression);
         }
 
         public EntityResult<UserBlackList> AddBlackListedUser(UserBlackList entry)
@@ -387,7 +387,7 @@ namespace Dravafen.Automotive.Frame.Security
             }
         }
 
-        public EntityResult<UserBlackList> DeletedBlackListedUser(UserBlackList entry)
+        public EntityResult<UserBlackList> DeleteBlackListedUser(UserBlackList entry)
         {
             try
             {
@@ -462,10 +462,10 @@ namespace Dravafen.Automotive.Frame.Security
                                 (x.Email != null && x.Email.ToString().Contains(search)) || x.Id.ToString().Contains(search));
                 }
 
-                var queryDo = query.Where(predicate);
-                int totalItemCount = queryDo.Count();
+                var filtered = query.Where(predicate);
+                int totalItemCount = filtered.Count();
 
-                return queryDo
+                return filtered
                     .Ordered(orderer)
                     .Paged(skip, take, totalItemCount)
                     .Succeeded();
@@ -473,9 +473,9 @@ namespace Dravafen.Automotive.Frame.Security
 
 
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
-                return EntityPagedResult<UserBlackList>.Failed(ee);
+                return EntityPagedResult<UserBlackList>.Failed(ex);
             }
 
         }
