@@ -160,7 +160,7 @@ namespace Dravafen.Automotive.Frame.Security
             var query = Users.Include(x => x.Claims).Include(x => x.Roles);
             Expression<Func<ApplicationUser, bool>> predicate = x => x.UserName == userName;
             return Task.FromResult(cached
-                ? query.Where(predicate).CachedOneAsync($"project.user.byname-{userName}")
+                ? query.Where(predicate).CachedOne($"project.user.byname-{userName}")
                 : query.FirstOrDefaultAsync(predicate).Result);
         }
 

@@ -23,10 +23,5 @@ namespace Dravafen.Web.Frame.Caching
         {
             return Cache.Get(key, () => query.FirstOrDefault());
         }
-
-        public static T CachedOneAsync<T>(this IQueryable<T> query, string key)
-        {
-            return query.CachedOne(key);
-        }
     }
 }
