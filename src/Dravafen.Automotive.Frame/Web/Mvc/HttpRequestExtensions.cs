@@ -15,7 +15,7 @@ namespace Dravafen.Automotive.Frame.Web.Mvc
             return user != null && user.IsInRole("Administrators");
         }
 
-        public static bool IsResticted(this HttpRequestBase request)
+        public static bool IsRestricted(this HttpRequestBase request)
         {
             var user = request.RequestContext.HttpContext.User;
             return user != null && user.Identity.Name == "jsample";

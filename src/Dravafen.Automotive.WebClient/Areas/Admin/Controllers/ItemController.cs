@@ -72,7 +72,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 
 		public System.Web.Mvc.ActionResult Published()
 		{
-			if (Request.IsResticted())
+			if (Request.IsRestricted())
 				return RedirectToAction("InventoryPartSales");
 			return View();
 		}
