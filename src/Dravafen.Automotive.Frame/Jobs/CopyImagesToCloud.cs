@@ -100,10 +100,10 @@ namespace Dravafen.Automotive.Frame.Jobs
 
                 _logger.InfoFormat("{0} items to sync", total);
 
-                foreach (var vm in vehicles)
+                foreach (var vehicle in vehicles)
                 {
 
-                    SyncItem(vm);
+                    SyncItem(vehicle);
                 }
 
             }
@@ -120,10 +120,10 @@ namespace Dravafen.Automotive.Frame.Jobs
             if (latest.Count > 0)
             {
                 _logger.InfoFormat("{0} items for detached file check", latest.Count);
-                foreach (var vm in latest)
+                foreach (var vehicle in latest)
                 {
 
-                    DeleteDetachedFiles(vm.Id, vm.MediaList.Where(x => x.IsSynced));
+                    DeleteDetachedFiles(vehicle.Id, vehicle.MediaList.Where(x => x.IsSynced));
                 }
             }
         }
@@ -153,8 +153,8 @@ namespace Dravafen.Automotive.Frame.Jobs
                         {
                             // Each media is saved right after its upload, so a failure later in
                             // the loop leaves earlier uploads marked synced.
-                            var newDbMe = mediaSet.FirstOrDefault(x => x.MediaId == media.MediaId);
-                            newDbMe.MediaPath = url;
+                            var storedMedia = mediaSet.FirstOrDefault(x => x.MediaId == media.MediaId);
+                            storedMedia.MediaPath = url;
 
                             if (isMain)
                             {
@@ -162,7 +162,7 @@ namespace Dravafen.Automotive.Frame.Jobs
 
                             }
 
-                            newDbMe.IsSynced = true;
+                            storedMedia.IsSynced = true;
                             _context.SaveChanges();
                             _logger.InfoFormat("{0}.{1} synced!", _counter, media.MediaName);
 
@@ -208,10 +208,10 @@ namespace Dravafen.Automotive.Frame.Jobs
 
             if (!_ftp.FileExists(targetFileName))
             {
-                using (var stremm = _ftp.OpenWrite(targetFileName))
+                using (var ftpStream = _ftp.OpenWrite(targetFileName))
                 {
                 
-                    stream.WriteTo(stremm);
+                    stream.WriteTo(ftpStream);
 
                 }
                 // Success is judged by the file being visible on the server once the write has
