@@ -36,7 +36,7 @@ namespace Dravafen.Automotive.Frame.Localization
         /// Keyed by whatever identifier string the caller passes, so one language may be cached
         /// under several keys.
         /// </summary>
-        private const string LanguagesByIdIdentifier = "project.language.identifier-{0}";
+        private const string LanguagesByIdentifierKey = "project.language.identifier-{0}";
         private const string LanguagesPatternKey = "project.language.";
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace Dravafen.Automotive.Frame.Localization
             if (string.IsNullOrEmpty(identifier))
                 return null;
 
-            string key = string.Format(LanguagesByIdIdentifier, identifier);
+            string key = string.Format(LanguagesByIdentifierKey, identifier);
             // The identifier is compared with UniqueSeoCode, Name and LanguageCulture, so one
             // string can match a language through any of the three fields.
             return LanguageRepository.Table.Where(x => x.UniqueSeoCode == identifier || x.Name == identifier || x.LanguageCulture == identifier).CachedOne(key);
