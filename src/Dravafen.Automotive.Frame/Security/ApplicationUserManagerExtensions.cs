@@ -172,14 +172,14 @@ namespace Dravafen.Automotive.Frame.Security
         public static IEnumerable<ApplicationRole> GetApplicationUserRoles(this ApplicationUserManager manager, long userId,
                                                                 Action<Orderable<ApplicationRole>> orderer, bool cached = false)
         {
-            var repository = EngineContext.Current.Resolve<IRepository<ApplicationUserRole>>().Table.Include(x => x.Role).Where(x => x.UserId == userId).Select(x => x.Role);
+            var roles = EngineContext.Current.Resolve<IRepository<ApplicationUserRole>>().Table.Include(x => x.Role).Where(x => x.UserId == userId).Select(x => x.Role);
 
             if (cached)
             {
-                repository = repository.Cached(string.Format("project.role.byuserid-{0}", userId)).AsQueryable();
+                roles = roles.Cached(string.Format("project.role.byuserid-{0}", userId)).AsQueryable();
             }
 
-            return repository.Ordered(orderer);
+            return roles.Ordered(orderer);
         }
 
 
@@ -290,8 +290,8 @@ namespace Dravafen.Automotive.Frame.Security
         {
             foreach (var role in user.Roles.ToList())
             {
-                var roleU = user.Roles.FirstOrDefault(x => x.RoleId == role.RoleId);
-                user.Roles.Remove(roleU);
+                var userRole = user.Roles.FirstOrDefault(x => x.RoleId == role.RoleId);
+                user.Roles.Remove(userRole);
             }
 
 
