@@ -78,10 +78,9 @@ namespace Dravafen.Automotive.Frame.Configuration
 
         public virtual IDictionary<string, Setting> GetAllSettings()
         {
-            var key = string.Format(AllSettingsKey);
             // On a cache miss all settings are loaded ordered by name and keyed by lower-cased
             // name; two names differing only in case would make ToDictionary throw.
-            return _cacheProvider.Get<Dictionary<string, Setting>>(key, () =>
+            return _cacheProvider.Get<Dictionary<string, Setting>>(AllSettingsKey, () =>
             {
                 return _settingRepository.Table.OrderBy(s => s.Name)
                     .ToDictionary(s => s.Name.ToLowerInvariant());
