@@ -22,13 +22,13 @@ namespace Dravafen.Automotive.Frame.Web.Mvc
 
         public static string CarImg(this HtmlHelper html, string name,string dir)
         {
-            return new UrlHelper(html.ViewContext.RequestContext).Content(string.Format("{0}/{2}/{1}", "http://images.example/media/images/cars", name,dir));
+            return new UrlHelper(html.ViewContext.RequestContext).Content($"http://images.example/media/images/cars/{dir}/{name}");
         }
 
         public static string MixImg(this HtmlHelper html, string name)
         {
             return new UrlHelper(html.ViewContext.RequestContext).Content(
-                $"{"~/Content/img"}/{name}");
+                $"~/Content/img/{name}");
         }
 
         public static bool IsAdmin<T>(this HtmlHelper<T> html)
