@@ -66,11 +66,11 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         }
                         else if (model.IsDirty)
                         {
-                            var plt = _itemService.GetPlateTrucking(model.Id, false);
-                            if (plt != null)
+                            var plateTrucking = _itemService.GetPlateTrucking(model.Id, false);
+                            if (plateTrucking != null)
                             {
-                                Common.ViewModels.Mappings.ApplyValuesToEntity(model, plt);
-                                _itemService.UpdatePlateTrucking(plt);
+                                Common.ViewModels.Mappings.ApplyValuesToEntity(model, plateTrucking);
+                                _itemService.UpdatePlateTrucking(plateTrucking);
                             }
                         }
                     }
@@ -461,13 +461,12 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         }
                         else if (model.IsDirty)
                         {
-                            var op = _itemService.GetItemOption(model.Id, false);
-                            var item = op.Entity;
-                            if (op.Success)
+                            var optionResult = _itemService.GetItemOption(model.Id, false);
+                            var item = optionResult.Entity;
+                            if (optionResult.Success)
                             {
                                 item.Name = model.Name;
                                 item.Category = model.Category;
-                                item.Name = model.Name;
                                 _itemService.UpdateItemOption(item);
                             }
                         }
@@ -499,13 +498,13 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                 if (!items.Success)
                     return BadRequest(items.Errors);
 
-                Action<Orderable<ItemModel>> orderer2 = null;
+                Action<Orderable<ItemModel>> modelOrderer = null;
                 if (model.OrderBy == "PurchasedAgoDays" || model.OrderBy == "OnSaleAgoDays")
                 {
-                    orderer2 = model.CreateOrderer<ItemModel>();
+                    modelOrderer = model.CreateOrderer<ItemModel>();
                 }
 
-                var result = items.Paged.Convert(x => x.ToModel(_itemSettings), orderer2);
+                var result = items.Paged.Convert(x => x.ToModel(_itemSettings), modelOrderer);
                 return Content(result.Succeeded());
             }
             catch (Exception ex)
@@ -690,10 +689,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         _itemService.ChangeItemExpenses(item,
                             itemModel.ExpenseList.Select(x =>
                             {
-                                var ex = x.ToEntity();
-                                ex.CreatedOn = DateTime.Now;
-                                ex.CreatedBy = CurrentUser.GetIdValue<long>();
-                                return ex;
+                                var expense = x.ToEntity();
+                                expense.CreatedOn = DateTime.Now;
+                                expense.CreatedBy = CurrentUser.GetIdValue<long>();
+                                return expense;
                             }));
                     }
 
@@ -702,10 +701,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         _itemService.ChangeItemIssues(item,
                             itemModel.Issues.Select(x =>
                             {
-                                var ex = x.ToEntity();
-                                ex.CreatedOn = DateTime.Now;
-                                ex.CreatedBy = CurrentUser.GetIdValue<long>();
-                                return ex;
+                                var issue = x.ToEntity();
+                                issue.CreatedOn = DateTime.Now;
+                                issue.CreatedBy = CurrentUser.GetIdValue<long>();
+                                return issue;
                             }));
                     }
 
@@ -714,10 +713,10 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                         _itemService.UpdateItemPayments(item,
                             itemModel.Payments.Select(x =>
                             {
-                                var r = x.ToEntity();
-                                r.CreatedOn = DateTime.Now;
-                                r.CreatedBy = CurrentUser.GetIdValue<long>();
-                                return r;
+                                var payment = x.ToEntity();
+                                payment.CreatedOn = DateTime.Now;
+                                payment.CreatedBy = CurrentUser.GetIdValue<long>();
+                                return payment;
                             }));
                     }
 
@@ -753,8 +752,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                             itemModel.TitStatusLastEditOn = DateTime.Now;
                         }
 
-                        var model = itemModel.TitleStatusId;
-                        if (model != existing.TitleStatusId)
+                        if (itemModel.TitleStatusId != existing.TitleStatusId)
                         {
                             itemModel.TitleStatusIdLastEditBy = CurrentUser.GetIdValue<long>();
                             itemModel.TitleStatusIdLastEditOn = DateTime.Now;
@@ -782,21 +780,21 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                             _itemService.ChangeItemExpenses(existing,
                                 itemModel.ExpenseList.Where(x => !x.IsDeleted).Select(x =>
                                 {
-                                    var ex = x.ToEntity();
+                                    var expense = x.ToEntity();
                                     if (x.IsNew)
                                     {
-                                        ex.CreatedBy = CurrentUser.GetIdValue<long>();
-                                        ex.CreatedOn = DateTime.Now;
+                                        expense.CreatedBy = CurrentUser.GetIdValue<long>();
+                                        expense.CreatedOn = DateTime.Now;
                                     }
                                         
 
                                     if (x.IsDirty)
                                     {
-                                        ex.LastEditOn = DateTime.Now;
-                                        ex.LastEditBy = CurrentUser.GetIdValue<long>();
+                                        expense.LastEditOn = DateTime.Now;
+                                        expense.LastEditBy = CurrentUser.GetIdValue<long>();
                                     }
 
-                                    return ex;
+                                    return expense;
                                 }));
                         }
 
@@ -805,20 +803,20 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                             _itemService.ChangeItemIssues(existing,
                                 itemModel.Issues.Where(x => !x.IsDeleted).Select(x =>
                                 {
-                                    var ex = x.ToEntity();
+                                    var issue = x.ToEntity();
                                     if (x.IsNew)
                                     {
-                                        ex.CreatedBy = CurrentUser.GetIdValue<long>();
-                                        ex.CreatedOn = DateTime.Now;
+                                        issue.CreatedBy = CurrentUser.GetIdValue<long>();
+                                        issue.CreatedOn = DateTime.Now;
                                     }
 
                                     if (x.IsDirty)
                                     {
-                                        ex.LastEditOn = DateTime.Now;
-                                        ex.LastEditBy = CurrentUser.GetIdValue<long>();
+                                        issue.LastEditOn = DateTime.Now;
+                                        issue.LastEditBy = CurrentUser.GetIdValue<long>();
                                     }
 
-                                    return ex;
+                                    return issue;
                                 }));
                         }
 
@@ -827,20 +825,20 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                             _itemService.UpdateItemPayments(existing,
                                 itemModel.Payments.Where(x => !x.IsDeleted).Select(x =>
                                 {
-                                    var r = x.ToEntity();
+                                    var payment = x.ToEntity();
                                     if (x.IsNew)
                                     {
-                                        r.CreatedBy = CurrentUser.GetIdValue<long>();
-                                        r.CreatedOn = DateTime.Now;
+                                        payment.CreatedBy = CurrentUser.GetIdValue<long>();
+                                        payment.CreatedOn = DateTime.Now;
                                     }
 
                                     if (x.IsDirty)
                                     {
-                                        r.LastEditOn = DateTime.Now;
-                                        r.LastEditBy = CurrentUser.GetIdValue<long>();
+                                        payment.LastEditOn = DateTime.Now;
+                                        payment.LastEditBy = CurrentUser.GetIdValue<long>();
                                     }
 
-                                    return r;
+                                    return payment;
                                 }));
                         }
 
