@@ -58,8 +58,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 		{
 			try
 			{
-				dynamic response = jsonData;
-				string sql = response.sql;
+				dynamic data = jsonData;
+				string sql = data.sql;
 				if (!_workContext.IsAdmin)
 				{
 					throw new InvalidOperationException("Permission denied!");
@@ -69,12 +69,12 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 
 				var dataTable = _itemRepository.Context.Database.RunSql(sql);
 
-				dynamic aa = new System.Dynamic.ExpandoObject();
-				aa.Set = dataTable;
-				var arrCol = new DataColumn[dataTable.Columns.Count];
-				dataTable.Columns.CopyTo(arrCol, 0);
-				aa.Columns = arrCol.Select(x => x.ColumnName);
-				return Content(aa);
+				dynamic result = new System.Dynamic.ExpandoObject();
+				result.Set = dataTable;
+				var columns = new DataColumn[dataTable.Columns.Count];
+				dataTable.Columns.CopyTo(columns, 0);
+				result.Columns = columns.Select(x => x.ColumnName);
+				return Content(result);
 			}
 			catch (Exception e)
 			{
@@ -115,11 +115,11 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
 						}
 						else if (model.IsDeleted)
 						{
-							_partnerService.DeletePartner((long)model.Id);
+							_partnerService.DeletePartner(model.Id);
 						}
 						else if (model.IsDirty)
 						{
-							var partner = _partnerService.GetPartner((long)model.Id);
+							var partner = _partnerService.GetPartner(model.Id);
 							if (partner != null)
 							{
 								partner.Name = model.Name;
