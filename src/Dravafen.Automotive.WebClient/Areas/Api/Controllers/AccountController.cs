@@ -169,12 +169,12 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     EmailConfirmed = true,
                     LastIpAddress = "",
                     SecurityStamp = Guid.NewGuid().ToString(),
-                    PasswordHash = (UserManager as ApplicationUserManager)?.PasswordHasher.HashPassword(model.Password),
+                    PasswordHash = manager?.PasswordHasher.HashPassword(model.Password),
                     SystemName = ""
                 };
 
-                var existsResult = manager?.Create( user );
-                if ( existsResult.Succeeded )
+                var createResult = manager?.Create( user );
+                if ( createResult.Succeeded )
                 {
                     var adminsGroup = manager.FindRoleBySysName( "Administrators", false );
 
@@ -192,7 +192,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Api.Controllers
                     return Content( registerResult );
                 }
 
-                this.ModelState.AddModelErrors( existsResult.Errors );
+                this.ModelState.AddModelErrors( createResult.Errors );
                 return BadRequest( this.ModelState );
             }
             catch ( Exception exc )
