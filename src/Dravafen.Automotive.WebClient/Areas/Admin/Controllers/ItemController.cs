@@ -182,8 +182,8 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 			try
 			{
 				 var item = _itemService.GetItem(itemId).Entity;
-				 var needMove = _mediaService.FindMedia(mediaId);
-				 var deleteList = item.MediaList.Where(x => x.InitialName == needMove.InitialName).ToList();
+				 var mediaToDelete = _mediaService.FindMedia(mediaId);
+				 var deleteList = item.MediaList.Where(x => x.InitialName == mediaToDelete.InitialName).ToList();
 				 var changedImgUrl = false;
 				 foreach (var mda in deleteList)
 				 {
@@ -241,20 +241,20 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 				if (Request.Files.AllKeys.Any())
 				{
 					var item = _itemService.GetItem(itemId).Entity;
-					var posedFile = Request.Files["file"];
-					if (posedFile.ContentLength > 8100000)
+					var postedFile = Request.Files["file"];
+					if (postedFile.ContentLength > 8100000)
 					{
 						return JsonError(HttpStatusCode.BadRequest, "Invalid image size", false);
 					}
-					if (posedFile.FileName.Length > 50)
+					if (postedFile.FileName.Length > 50)
 					{
-						return JsonError(HttpStatusCode.BadRequest, String.Format("File {0} name is too long, length should be less then 50 characters", posedFile.FileName), false);
+						return JsonError(HttpStatusCode.BadRequest, String.Format("File {0} name is too long, length should be less then 50 characters", postedFile.FileName), false);
 					}
-					var media = UploadMediaToLocalFolder(posedFile, itemId.ToString());
+					var media = UploadMediaToLocalFolder(postedFile, itemId.ToString());
 
 					if (media != null)
 					{
-						media.MediaOrder = item.MediaCount == 0 ? 1 : (int)item.MediaCount + 1;
+						media.MediaOrder = item.MediaCount == 0 ? 1 : item.MediaCount + 1;
 						media.MediaFolder = folder;
 
 						if (media.MediaOrder == 1)
@@ -280,7 +280,7 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 			return JsonContent(false);
 		}
 
-		Media UploadMediaToLocalFolder(HttpPostedFileBase posedFile, string subdir)
+		Media UploadMediaToLocalFolder(HttpPostedFileBase postedFile, string subdir)
 		{
 			string dir = String.Format("{0}/{1}", "~/Content/saved/pic", subdir);
 
@@ -291,34 +291,34 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 			}
 
 			Media media;
-			string remoteFilePath;
+			string filePath;
 
-			using (var sr = posedFile.InputStream)
+			using (var sr = postedFile.InputStream)
 			using (var image = Image.FromStream(sr))
 			{
 				media = new Media
 				{
 					MediaId = Guid.NewGuid(),
-					MediaName = string.Format("{0}~{1}{2}{3}", Path.GetFileNameWithoutExtension(posedFile.FileName), "lg", subdir, GetImageExtension(image, posedFile.FileName)),
+					MediaName = string.Format("{0}~{1}{2}{3}", Path.GetFileNameWithoutExtension(postedFile.FileName), "lg", subdir, GetImageExtension(image, postedFile.FileName)),
 					MediaSize = "lg",
-					MediaType = posedFile.ContentType,
-					InitialContentLength = posedFile.ContentLength,
-					InitialName = posedFile.FileName,
+					MediaType = postedFile.ContentType,
+					InitialContentLength = postedFile.ContentLength,
+					InitialName = postedFile.FileName,
 					CreatedOn = DateTime.Now
 				};
 
 				string mediaPath = Path.Combine(dir, media.MediaName);
-				remoteFilePath = Server.MapPath(mediaPath);
+				filePath = Server.MapPath(mediaPath);
 				media.MediaPath =  Url.Content(mediaPath);
 
-				using (var stream = System.IO.File.Create(remoteFilePath))
+				using (var stream = System.IO.File.Create(filePath))
 				{
 					ImageHelper.WriteToStream(image, stream, image.Size, 75);
 					media.ContentLength = stream.Length;
 				}
 			}
 
-			if (System.IO.File.Exists(remoteFilePath))
+			if (System.IO.File.Exists(filePath))
             {
                 return media;
             }
