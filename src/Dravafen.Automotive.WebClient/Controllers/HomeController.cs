@@ -77,7 +77,7 @@ namespace Dravafen.Automotive.WebClient.Controllers
             {
                 if (ModelState.IsValid)
                 {
-                    var EmailAccount = new EmailAccount()
+                    var emailAccount = new EmailAccount()
                     {
                         Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "mail.dealer-two.example",
                         Port = 25,
@@ -91,9 +91,9 @@ namespace Dravafen.Automotive.WebClient.Controllers
                     sb.AppendFormat("Email: {0}<br/><br/>", model.Email);
                     sb.Append(model.Message);
 
-                    MailAddress from = new MailAddress(EmailAccount.UserName, EmailAccount.DisplayName);
+                    MailAddress from = new MailAddress(emailAccount.UserName, emailAccount.DisplayName);
                     MailAddress to = new MailAddress("dealer.owner@mail.example");
-                    _emailService.SendEmail(EmailAccount, "Feetback From Client " + model.Email, sb.ToString(), from, to, null, null);
+                    _emailService.SendEmail(emailAccount, "Feetback From Client " + model.Email, sb.ToString(), from, to, null, null);
                     return Json(true);
                 }
                 return BadRequest(ModelState);
