@@ -185,27 +185,27 @@ namespace Dravafen.Automotive.WebClient.Areas.Admin.Controllers
 				 var mediaToDelete = _mediaService.FindMedia(mediaId);
 				 var deleteList = item.MediaList.Where(x => x.InitialName == mediaToDelete.InitialName).ToList();
 				 var changedImgUrl = false;
-				 foreach (var mda in deleteList)
+				 foreach (var variant in deleteList)
 				 {
-					 var md = item.MediaList.FirstOrDefault(x => x.MediaId == mda.MediaId);
-					 if (md != null)
+					 var itemMedia = item.MediaList.FirstOrDefault(x => x.MediaId == variant.MediaId);
+					 if (itemMedia != null)
 					 {
-						 item.MediaList.Remove(md);
+						 item.MediaList.Remove(itemMedia);
 						 item.MediaCount = item.MediaList.Count;
 						 item.LastEditOn = DateTime.Now;
 						 item.LastEditBy = CurrentUser.GetIdValue<long>();
-						 var med = _mediaService.FindMedia(mda.MediaId);
-						 if (!String.IsNullOrEmpty(item.ImageUrl) && med.MediaPath == item.ImageUrl)
+						 var storedMedia = _mediaService.FindMedia(variant.MediaId);
+						 if (!String.IsNullOrEmpty(item.ImageUrl) && storedMedia.MediaPath == item.ImageUrl)
 							 changedImgUrl = true;
 
-						 med.Deleted = true;
-						 if (!med.IsSynced)
+						 storedMedia.Deleted = true;
+						 if (!storedMedia.IsSynced)
 						 {
-							 var file = Server.MapPath(md.MediaPath);
+							 var file = Server.MapPath(itemMedia.MediaPath);
 							 System.IO.File.Delete(file);
 							 if (!System.IO.File.Exists(file))
 							 {
-								 _mediaService.DeleteMedia(med);
+								 _mediaService.DeleteMedia(storedMedia);
 								 _itemService.UpdateItem(item);
 							 }
 						 }
